@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Fail_Led : MonoBehaviour
+{
+	public UISprite f;
+    private float dealtime = 0f;
+    private float randomtime = 0f;
+    private bool isf = false;
+
+	void Start ()
+    {
+        // Integer overload with an exclusive max, so the first switch comes after 1 or 2 seconds.
+        randomtime = Random.Range(1, 3);
+    }
+	
+	void Update ()
+    {
+        dealtime += Time.deltaTime;
+        if(dealtime > randomtime)
+        {
+            dealtime = 0;
+            // Integer Range(1, 2) returns 1, so later switches come every second.
+            randomtime = Random.Range(1, 2);
+            if(isf == false)
+            {
+                f.spriteName = "fail_1";
+                isf = true;
+            }
+            else if(isf == true)
+            {
+                f.spriteName = "fail";
+                isf = false;
+            }
+        }
+	}
+}

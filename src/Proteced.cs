@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Proteced : MonoBehaviour
+{
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject); Application.targetFrameRate = 45;
+        GlobalManager.SetStageGoal();
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+/// <summary>
+/// Q starts the "zz" coroutine by name and W stops it and resets the local position.
+/// </summary>
+public class UI_LabelEffect : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if (Input.GetKeyDown(KeyCode.Q))
+        {
+            // Starting by string needs a coroutine method named "zz" on this component.
+            StartCoroutine("zz");
+        }
+        if (Input.GetKeyDown(KeyCode.W))
+        {
+            StopCoroutine("zz");
+            transform.localPosition = Vector2.zero;
+        }
+
+    }
+
+}
