@@ -1,0 +1,364 @@
+// Stand-in for Unity's services and plain components: Debug, PlayerPrefs, Resources, Application,
+// Screen, Time, Input, Camera, sprites, Animator, audio, particles and the 2D/3D physics types
+// (physics is not simulated: contacts reach scripts through the host's typed commands).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        /// <summary>Every logged line, in order; the Reporter stand-in reads it.</summary>
+        public static readonly List<string> lines = new List<string>();
+        static readonly bool echo = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
+
+        public static void Log(object message) => Add(message?.ToString(), false);
+        public static void LogWarning(object message) => Add(message?.ToString(), false);
+        public static void LogError(object message) => Add("ERROR " + message, true);
+
+        static void Add(string line, bool error)
+        {
+            lock (lines)
+            {
+                lines.Add(line);
+                if (lines.Count > 2000) lines.RemoveRange(0, 1000);
+            }
+            if (echo || error) Console.Error.WriteLine(line);
+        }
+    }
+
+    /// <summary>Saved values, kept as JSON in a file under Application.persistentDataPath.</summary>
+    public static class PlayerPrefs
+    {
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+
+        static Dictionary<string, int> Load()
+            => File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(FilePath)) : new Dictionary<string, int>();
+
+        public static int GetInt(string key, int defaultValue = 0) => Load().TryGetValue(key, out int v) ? v : defaultValue;
+
+        public static void SetInt(string key, int value)
+        {
+            var all = Load();
+            all[key] = value;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(all));
+        }
+
+        public static void DeleteAll()
+        {
+            if (File.Exists(FilePath)) File.Delete(FilePath);
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
+    }
+
+    public class Texture : Object { }
+    public class Texture2D : Texture { }
+
+    /// <summary>Loads what ships in Resources/: .txt as TextAsset, .prefab as a GameObject template, images as Texture.</summary>
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+        public static Object Load(string path)
+        {
+            if (cache.TryGetValue(path, out var hit) && hit) return hit;
+            string file = Directory.Exists(Path.GetDirectoryName(Path.Combine(root, path)))
+                ? Directory.GetFiles(Path.GetDirectoryName(Path.Combine(root, path)), Path.GetFileName(path) + ".*").FirstOrDefault()
+                : null;
+            if (file == null) return null;
+            string name = Path.GetFileNameWithoutExtension(file);
+            Object asset = Path.GetExtension(file) switch
+            {
+                ".txt" or ".json" => new TextAsset { name = name, text = File.ReadAllText(file) },
+                ".prefab" => Prefab.Parse(File.ReadAllText(file), true),
+                _ => new Texture2D { name = name },
+            };
+            return cache[path] = asset;
+        }
+
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+    }
+
+    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+
+    public static class Application
+    {
+        public static string version => "1.0";
+        public static string identifier => "com.example.pinball";
+        public static int targetFrameRate = -1;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
+
+        /// <summary>A folder this machine can write: UNITY_PERSISTENT_DATA, else one under the user's data folder.</summary>
+        public static string persistentDataPath
+            => Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA")
+               ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "pinball");
+
+        /// <summary>The last address the game asked the device to open.</summary>
+        public static string lastOpenedURL;
+
+        public static void OpenURL(string url)
+        {
+            lastOpenedURL = url;
+            Debug.Log("OpenURL " + url);
+        }
+
+        public static void Quit() => PlayerLoop.Quit();
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class Screen
+    {
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+        public static int width => 720;
+        public static int height => 1280;
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceModel => "Stand-in device";
+        public static string operatingSystem => Environment.OSVersion.ToString();
+    }
+
+    /// <summary>Frame time: every frame is one fixed step, scaled by timeScale for scaled time.</summary>
+    public static class Time
+    {
+        public const float step = 0.02f;
+        public static float timeScale = 1f;
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float deltaTime => step * timeScale;
+        public static float unscaledDeltaTime => step;
+        public static float fixedDeltaTime => step;
+        public static float realtimeSinceStartup => unscaledTime;
+
+        internal static void Advance()
+        {
+            time += deltaTime;
+            unscaledTime += step;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            time = unscaledTime = 0;
+            frameCount = 0;
+        }
+    }
+
+    /// <summary>Keys and the pointer for the current frame, as the host's typed commands set them.</summary>
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static bool held, pressedNow, releasedNow;
+        public static Vector3 mousePosition;
+
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetMouseButton(int button) => button == 0 && held;
+        public static bool GetMouseButtonDown(int button) => button == 0 && pressedNow;
+        public static bool GetMouseButtonUp(int button) => button == 0 && releasedNow;
+
+        /// <summary>The key counts as pressed during the next frame.</summary>
+        public static void SimulateKey(KeyCode key) => down.Add(key);
+
+        /// <summary>Presses or releases the pointer at a screen position for the next frame.</summary>
+        public static void SimulateMouse(bool pressed, Vector3 screenPosition)
+        {
+            mousePosition = screenPosition;
+            if (pressed && !held) pressedNow = true;
+            if (!pressed && held) releasedNow = true;
+            held = pressed;
+        }
+
+        internal static void EndFrame()
+        {
+            down.Clear();
+            pressedNow = releasedNow = false;
+        }
+
+        internal static void Clear()
+        {
+            EndFrame();
+            held = false;
+        }
+    }
+
+    /// <summary>An orthographic camera over a 720 x 1280 screen.</summary>
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 8f;
+        float aspect => (float)Screen.width / Screen.height;
+
+        public static Camera main
+            => PlayerLoop.AllLive().SelectMany(r => r.GetComponentsInChildren<Camera>())
+                          .FirstOrDefault(c => c.CompareTag("MainCamera"));
+
+        public static Camera[] allCameras
+            => PlayerLoop.AllLive().SelectMany(r => r.GetComponentsInChildren<Camera>()).ToArray();
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2 * orthographicSize) + 0.5f, p.z - c.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (v.x - 0.5f) * 2 * orthographicSize * aspect, c.y + (v.y - 0.5f) * 2 * orthographicSize, c.z + v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = WorldToViewportPoint(p);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), new Vector3(0, 0, 1));
+    }
+
+    public class Sprite : Object { }
+
+    public class SpriteRenderer : Behaviour
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public int sortingLayerID { get => sortingLayerName == "Default" ? 0 : 1; set => sortingLayerName = value == 0 ? "Default" : sortingLayerName; }
+    }
+
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
+    /// <summary>
+    /// Plays named states. clips lists "State:seconds:EventMethod" entries separated by ';'; when a
+    /// state has run its length, its event method is called on the object by name.
+    /// </summary>
+    public class Animator : MonoBehaviour
+    {
+        public string clips = "";
+        public AnimatorUpdateMode updateMode;
+        public string currentState;
+        float elapsed, length;
+        string eventName;
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        {
+            var clip = clips.Split(';').Select(c => c.Split(':')).FirstOrDefault(c => c[0] == stateName);
+            currentState = stateName;
+            elapsed = 0;
+            length = clip != null && clip.Length > 1 ? float.Parse(clip[1], System.Globalization.CultureInfo.InvariantCulture) : 0;
+            eventName = clip != null && clip.Length > 2 ? clip[2] : null;
+        }
+
+        void Update()
+        {
+            if (eventName == null) return;
+            elapsed += updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+            if (elapsed < length) return;
+            string e = eventName;
+            eventName = null;
+            SendMessage(e);
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 0.5f;
+    }
+
+    /// <summary>Plays a clip for its length (a looping one until stopped).</summary>
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop;
+        public float volume = 1f;
+        float playingUntil = -1;
+
+        public bool isPlaying => playingUntil >= 0 && (loop || Time.unscaledTime < playingUntil);
+        public void Play() => playingUntil = Time.unscaledTime + (clip != null ? clip.length : 0);
+        public void Stop() => playingUntil = -1;
+    }
+
+    public class ParticleSystem : Behaviour
+    {
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public enum ForceMode2D { Force, Impulse }
+
+    /// <summary>A body that keeps its velocity and takes forces; nothing moves it by itself.</summary>
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float mass = 1f;
+        public float gravityScale = 1f;
+        public float angularVelocity;
+        public bool isKinematic;
+
+        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+            => velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+    }
+    public class BoxCollider : Collider { }
+    public class SphereCollider : Collider { }
+
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+    }
+    public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
+    public class BoxCollider2D : Collider2D { }
+
+    public struct ContactPoint2D
+    {
+        public Vector2 point;
+    }
+
+    /// <summary>A contact, made by the host when the ball strikes a piece.</summary>
+    public class Collision2D
+    {
+        public Collision2D(GameObject other, Vector2 point)
+        {
+            gameObject = other;
+            contacts = new[] { new ContactPoint2D { point = point } };
+        }
+
+        public GameObject gameObject { get; }
+        public Transform transform => gameObject.transform;
+        public Collider2D collider => gameObject.GetComponent<Collider2D>();
+        public ContactPoint2D[] contacts { get; }
+    }
+
+    public class PhysicMaterial : Object { }
+
+    public static class Physics
+    {
+        /// <summary>Nothing is simulated, so a ray meets no collider.</summary>
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = default;
+            return false;
+        }
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in for UnityEngine.Networking (UnityWebRequest) and WWW: real HTTP through HttpClient,
+// awaited by coroutines through their isDone / keepWaiting.
+using System;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class UploadHandler
+    {
+        internal byte[] data;
+    }
+
+    public class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) => this.data = data;
+    }
+
+    public class DownloadHandler
+    {
+        internal byte[] data = new byte[0];
+        public string text => Encoding.UTF8.GetString(data);
+        public byte[] bytes => data;
+    }
+
+    public class DownloadHandlerBuffer : DownloadHandler { }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        readonly string url, method;
+        readonly HttpRequestMessage message;
+
+        public UploadHandler uploadHandler;
+        public DownloadHandler downloadHandler;
+        public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
+        public string error { get; private set; }
+        public long responseCode { get; private set; }
+
+        public UnityWebRequest(string url, string method)
+        {
+            this.url = url;
+            this.method = method;
+            message = new HttpRequestMessage(new HttpMethod(method), url);
+        }
+
+        public static UnityWebRequest Get(string url)
+            => new UnityWebRequest(url, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+
+        public void SetRequestHeader(string name, string value)
+        {
+            if (!name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) message.Headers.TryAddWithoutValidation(name, value);
+            else contentType = value;
+        }
+
+        string contentType = "application/octet-stream";
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            if (uploadHandler != null)
+            {
+                message.Content = new ByteArrayContent(uploadHandler.data);
+                message.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
+            }
+            Task.Run(async () =>
+            {
+                try
+                {
+                    var response = await client.SendAsync(message);
+                    responseCode = (long)response.StatusCode;
+                    byte[] body = await response.Content.ReadAsByteArrayAsync();
+                    if (downloadHandler != null) downloadHandler.data = body;
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        isHttpError = true;
+                        error = "HTTP/1.1 " + responseCode;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    isNetworkError = true;
+                    error = ex.Message;
+                }
+                op.isDone = true;
+            });
+            return op;
+        }
+
+        public void Dispose() => message.Dispose();
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>A GET request that a coroutine waits on; the bytes become a texture on request.</summary>
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        bool done;
+
+        public WWW(string url)
+        {
+            Task.Run(async () =>
+            {
+                try { bytes = await Networking.UnityWebRequest.client.GetByteArrayAsync(url); }
+                catch (Exception ex) { error = ex.Message; bytes = new byte[0]; }
+                done = true;
+            });
+        }
+
+        public byte[] bytes { get; private set; }
+        public string error { get; private set; }
+        public bool isDone => done;
+        public Texture2D texture => new Texture2D { name = "downloaded" };
+        public override bool keepWaiting => !done;
+
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");
+
+        public void Dispose() { }
+    }
+}
