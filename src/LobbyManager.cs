@@ -53,6 +53,7 @@ public class LobbyManager : MonoBehaviour
         shopManager.Init();
         mailManager.Init();
         attendance.Init();
+        gifticon.Init();
 
         customPage.Init(this);
 

@@ -6,8 +6,9 @@ using UnityEngine;
 /// </summary>
 public class SSSystem : MonoBehaviour
 {
-    const string address = "203.0.113.10:5005";
-    const string address1 = "203.0.113.20:5005";
+    // PINBALL_SERVER (host:port), when set, points both servers at another machine's server.
+    static readonly string address = System.Environment.GetEnvironmentVariable("PINBALL_SERVER") ?? "203.0.113.10:5005";
+    static readonly string address1 = System.Environment.GetEnvironmentVariable("PINBALL_SERVER") ?? "203.0.113.20:5005";
 
     public SSGameMode objTestMode;
     public GameObject objTempLogin;
@@ -38,6 +39,7 @@ public class SSSystem : MonoBehaviour
                 MonoSingleton<WebSocketClient>.Instance.Init(address);
                 break;
             case SSGameMode.GameMode.MAPEDITERMODE:
+                GlobalManager.ISEDITOR = true;
                 objTempLogin.SetActive(false);
                 objMapEditerLogin.SetActive(true);
                 objReporter.SetActive(true);

@@ -116,6 +116,13 @@ namespace UnityEngine
 
         public bool CompareTag(string t) => tag == t;
 
+        /// <summary>Calls the named method on every script of this object, as Unity's messages do.</summary>
+        public void SendMessage(string method, object value = null)
+        {
+            foreach (var c in components.ToArray())
+                if (c is MonoBehaviour mb && !c.destroyed) PlayerLoop.Call(mb, method, value);
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -170,12 +177,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
 
-        /// <summary>Calls the named method on every script of this object, as Unity's messages do.</summary>
-        public void SendMessage(string method, object value = null)
-        {
-            foreach (var c in gameObjectRef.components.ToArray())
-                if (c is MonoBehaviour mb && !c.destroyed) PlayerLoop.Call(mb, method, value);
-        }
+        public void SendMessage(string method, object value = null) => gameObjectRef.SendMessage(method, value);
     }
 
     public class Behaviour : Component

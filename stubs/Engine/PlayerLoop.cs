@@ -41,6 +41,9 @@ namespace UnityEngine
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
         internal static IEnumerable<GameObject> AllLive() => roots.Where(r => !r.destroyed).ToList();
 
+        /// <summary>The root objects of the loaded scenes, for the host's screen.</summary>
+        public static IEnumerable<GameObject> SceneRoots() => AllLive();
+
         internal static void RequestScene(string name, AsyncOperation op = null)
         {
             if (!scenes.ContainsKey(name)) { Debug.LogError($"Scene '{name}' couldn't be loaded"); return; }
@@ -189,6 +192,7 @@ namespace UnityEngine
             try
             {
                 var ps = m.GetParameters();
+                if (ps.Length == 1 && arg != null && !ps[0].ParameterType.IsInstanceOfType(arg)) return;
                 object result = m.Invoke(mb, ps.Length == 0 ? null : new[] { arg });
                 if (result is IEnumerator e) StartCoroutine(mb, e, null);
             }

@@ -5,7 +5,8 @@
 //   Name | key=value ... | Component field=value ... | Component ...
 // Object keys: active=false, tag=NAME, layer=N, pos=x,y[,z]. Field values: text ("quoted" when it
 // has spaces, \n for a line break), numbers, enum names, x,y[,z] vectors, [a,b] lists,
-// @Root/Child/Path for an object or component in the same text, $Path for a Resources asset.
+// @Root/Child/Path for an object or component in the same text (@./Child below this object),
+// $Path for a Resources asset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,7 +60,7 @@ namespace UnityEngine
                         }
                     }
                 }
-                foreach (var (c, f, value) in links) f.SetValue(c, Convert(value, f.FieldType, roots));
+                foreach (var (c, f, value) in links) f.SetValue(c, Convert(value, f.FieldType, roots, c.gameObject));
                 foreach (var r in roots) Wire(r);
             }
             finally { PlayerLoop.buildingTemplate = was; PlayerLoop.loading = wasLoading; }
@@ -108,12 +109,12 @@ namespace UnityEngine
             return null;
         }
 
-        static object Convert(string v, Type type, List<GameObject> roots = null)
+        static object Convert(string v, Type type, List<GameObject> roots = null, GameObject self = null)
         {
             if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
             {
                 Type el = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var items = v.Trim('[', ']').Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => Convert(x.Trim(), el, roots)).ToList();
+                var items = v.Trim('[', ']').Split(',', StringSplitOptions.RemoveEmptyEntries).Select(x => Convert(x.Trim(), el, roots, self)).ToList();
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(el));
                 foreach (var i in items) list.Add(i);
                 if (!type.IsArray) return list;
@@ -124,7 +125,7 @@ namespace UnityEngine
             if (v.StartsWith("@"))
             {
                 string[] path = v.Substring(1).Split('/', 2);
-                GameObject root = roots.First(r => r.name == path[0]);
+                GameObject root = path[0] == "." ? self : roots.First(r => r.name == path[0]);
                 GameObject go = path.Length == 1 ? root : root.transform.Find(path[1])?.gameObject
                     ?? throw new ArgumentException("no object at " + v);
                 return type == typeof(GameObject) ? go : go.GetComponent(type);

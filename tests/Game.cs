@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Newtonsoft.Json;
+using Xunit;
+
+/// <summary>
+/// Runs the example's game in this process against one server stand-in, from a fresh start each
+/// time: a new data folder, the game's static state back to its start values.
+/// </summary>
+public class Game
+{
+    static readonly string server = StartServer();
+    public readonly Host host;
+
+    static string StartServer()
+    {
+        string address = GameServer.Start("http://127.0.0.1:0").Replace("http://", "");
+        Environment.SetEnvironmentVariable("PINBALL_SERVER", address);
+        return address;
+    }
+
+    public Game(SSGameMode.GameMode mode = SSGameMode.GameMode.TESTMODE, string dataFolder = null)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", dataFolder ?? Directory.CreateTempSubdirectory("pinball").FullName);
+        PlayerLoop.Reset();
+        ResetStatics();
+        host = new Host(mode) { frameSleepMs = 1 };
+    }
+
+    /// <summary>Every static field of the game as it starts, kept as JSON so each game begins afresh.</summary>
+    static readonly (FieldInfo field, string json)[] pristine = typeof(GlobalManager).Assembly.GetTypes()
+        .Where(t => !t.IsGenericTypeDefinition)
+        .SelectMany(t => t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(MonoSingleton<>) ? new[] { t, t.BaseType } : new[] { t })
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
+        .Select(f => (f, typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType) ? "null" : JsonConvert.SerializeObject(f.GetValue(null))))
+        .ToArray();
+
+    static void ResetStatics()
+    {
+        foreach (var (f, json) in pristine) f.SetValue(null, JsonConvert.DeserializeObject(json, f.FieldType));
+        GooglePlayGames.PlayGamesPlatform.SignInFails = false;
+        UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Finished;
+    }
+
+    /// <summary>Types a command as a player would; fails the test on a bad command.</summary>
+    public string Run(string command)
+    {
+        string output = host.Execute(command);
+        Assert.False(output.StartsWith("no active object") || output.StartsWith("commands:"), output);
+        return output;
+    }
+
+    public string Screen => Host.Screen();
+
+    /// <summary>Steps frames until the screen shows the text (or the condition holds).</summary>
+    public void Until(string text, float seconds = 15) => Until(() => Screen.Contains(text), seconds, text);
+
+    public void Until(Func<bool> condition, float seconds = 15, string what = "condition")
+    {
+        var end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.Now < end && !host.Quit, "never reached: " + what + "\n" + Screen);
+            host.Frames(1);
+        }
+    }
+
+    /// <summary>From Logo through the terms to the Lobby, with a new test ID and nickname.</summary>
+    public static Game InLobby(string nickname = null)
+    {
+        var game = new Game();
+        nickname ??= "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        game.Until("btnTerm2Confirm");
+        game.Run("click btnTerm1Toggle");
+        game.Run("click btnTerm2Toggle");
+        game.Run("click btnTerm2Confirm");
+        game.Run("type inputTempLogin " + nickname);
+        game.Run("click btnTempLogin");
+        game.Until("inputNickname");
+        game.Run("type inputNickname " + nickname);
+        game.Run("click btnNicknameCheck");
+        game.Until(() => Host.Screen().StartsWith("scene Lobby") && !Host.Screen().Contains("objImageLoading"));
+        return game;
+    }
+}
