@@ -45,7 +45,7 @@ public class Host
         {
             switch (words[0])
             {
-                case "show": return Screen();
+                case "show": return Screen(path);
                 case "scene": return SceneManager.GetActiveScene().name;
                 case "wait": Seconds(float.Parse(path, CultureInfo.InvariantCulture)); return "";
                 case "quit": Application.Quit(); return "";
@@ -65,7 +65,7 @@ public class Host
                 case "server":
                     if (!GameServer.Push(path, rest)) return "server: notice | servercheck | otherdevice TEXT";
                     break;
-                default: return "commands: show, click PATH, type PATH TEXT, key KEY, wait SECONDS, press/drag/release PATH [X Y], hit PATH, enter/stay/exit PATH [OTHER], server KIND TEXT, scene, quit";
+                default: return "commands: show [PATH], click PATH, type PATH TEXT, key KEY, wait SECONDS, press/drag/release PATH [X Y], hit PATH, enter/stay/exit PATH [OTHER], server KIND TEXT, scene, quit";
             }
         }
         catch (ArgumentException ex) { return ex.Message; }
@@ -138,12 +138,12 @@ public class Host
     }
 
     /// <summary>The active screen as text: what shows on each widget, button, input and sprite.</summary>
-    public static string Screen()
+    public static string Screen(string under = null)
     {
         var sb = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
         foreach (var t in Active())
         {
-            if (Hidden(t)) continue;
+            if (Hidden(t) || (under != null && !("/" + PathOf(t) + "/").Contains("/" + under + "/"))) continue;
             var parts = new List<string>();
             var label = t.GetComponent<UILabel>();
             if (label != null) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");

@@ -107,7 +107,7 @@ Reporter | Reporter | ReporterGUI
       transFirst | pos=-100,0
       transSecond | pos=0,0
       transThird | pos=100,0
-    stageFirst | Stage | UISprite spriteName=stage height=150
+    stageFirst | active=false | Stage | UISprite spriteName=stage height=150
       stagebutton | UIButton
       objClear | UISprite spriteName=clear
       spRankingView | UISprite | active=false

@@ -25,9 +25,7 @@ public class Game
 
     public Game(SSGameMode.GameMode mode = SSGameMode.GameMode.TESTMODE, string dataFolder = null)
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", dataFolder ?? Directory.CreateTempSubdirectory("pinball").FullName);
-        PlayerLoop.Reset();
-        ResetStatics();
+        Fresh(dataFolder);
         host = new Host(mode) { frameSleepMs = 1 };
     }
 
@@ -40,8 +38,11 @@ public class Game
         .Select(f => (f, typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType) ? "null" : JsonConvert.SerializeObject(f.GetValue(null))))
         .ToArray();
 
-    static void ResetStatics()
+    /// <summary>An empty engine, the game's statics as at its start and a new data folder.</summary>
+    public static void Fresh(string dataFolder = null)
     {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA", dataFolder ?? Directory.CreateTempSubdirectory("pinball").FullName);
+        PlayerLoop.Reset();
         foreach (var (f, json) in pristine) f.SetValue(null, JsonConvert.DeserializeObject(json, f.FieldType));
         GooglePlayGames.PlayGamesPlatform.SignInFails = false;
         UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Finished;
@@ -70,15 +71,20 @@ public class Game
         }
     }
 
-    /// <summary>From Logo through the terms to the Lobby, with a new test ID and nickname.</summary>
+    /// <summary>At the Login screen, the terms already agreed.</summary>
+    public static Game AtLogin(SSGameMode.GameMode mode = SSGameMode.GameMode.TESTMODE)
+    {
+        var game = new Game(mode);
+        PlayerPrefs.SetInt("TermsView", 1);
+        game.Until("Version : 1.0");
+        return game;
+    }
+
+    /// <summary>Logged in with a new test ID and nickname, the Lobby loaded.</summary>
     public static Game InLobby(string nickname = null)
     {
-        var game = new Game();
+        var game = AtLogin();
         nickname ??= "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        game.Until("btnTerm2Confirm");
-        game.Run("click btnTerm1Toggle");
-        game.Run("click btnTerm2Toggle");
-        game.Run("click btnTerm2Confirm");
         game.Run("type inputTempLogin " + nickname);
         game.Run("click btnTempLogin");
         game.Until("inputNickname");

@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>Rules the jobs rest on, through the game's own classes on the engine stand-in.</summary>
 public class RulesTests
 {
-    public RulesTests() => PlayerLoop.Reset();
+    public RulesTests() => Game.Fresh();
 
     static void Frames(float seconds)
     {

@@ -1,16 +1,145 @@
-using System.IO;
+using System;
 using UnityEngine;
 using Xunit;
 
 /// <summary>J1 start-up, J2 terms, J3 test-ID login, J4 Google login, J5 map-editor login, J18 quit, J24 server messages.</summary>
 public class StartTests
 {
+    static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
     [Fact]
-    public void TestIdLoginMakesAnAccountAndReachesTheLobby()
+    public void StartUpFadesTheLogoThenLoginPicksTheServerAndTheMode()
     {
-        var game = Game.InLobby("alice" + System.Guid.NewGuid().ToString("N").Substring(0, 4));
-        string screen = game.Screen;
-        Assert.Contains("lbDia  \"0\"", screen);
-        Assert.Contains("lbBead  \"20\"", screen);
+        var game = new Game();
+        PlayerPrefs.SetInt("Background", 1);
+        Assert.StartsWith("scene Logo", game.Screen);
+        game.host.Seconds(1.5f);
+        Assert.Equal(1f, GameObject.Find("Logo/ta").GetComponent<TweenAlpha>().tweenFactor);
+        Assert.StartsWith("scene Logo", game.Screen);
+        game.Until("Version : 1.0");
+
+        Assert.Equal(45, Application.targetFrameRate);
+        Assert.Equal(20, GlobalManager.GetStageGoal(1));
+        Assert.NotNull(GameObject.Find("Protected"));
+        Assert.Equal("http://" + Environment.GetEnvironmentVariable("PINBALL_SERVER") + "/api", MonoSingleton<WebApi>.Instance.address);
+        Assert.False(GlobalManager.isBgm);
+        Assert.False(MonoSingleton<SoundManager>.Instance.BGMSource.isPlaying);
+        Assert.True(UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo"));
+        Assert.NotNull(GameObject.Find("Reporter"));
+        Assert.Contains("btnTempLogin", game.Screen);
+        Assert.DoesNotContain("btnMapEditerLogin", game.Screen);
+    }
+
+    [Fact]
+    public void TermsNeedBothTicksAndAreRememberedOnceConfirmed()
+    {
+        string data = System.IO.Directory.CreateTempSubdirectory("pinball").FullName;
+        var game = new Game(dataFolder: data);
+        game.Until("Terms of Service");
+        Assert.Contains("Collection and Use of Personal Information", game.Screen);
+        game.Run("click btnTerm1Toggle");
+        game.Run("click btnTerm2Confirm");
+        Assert.Contains("btnTerm2Confirm  \"Confirm\", button (disabled)", game.Screen);
+        game.Run("click btnTerm2Toggle");
+        game.Run("click btnTerm1Toggle");
+        Assert.Contains("button (disabled)", game.Screen);
+        game.Run("click btnTerm1Toggle");
+        game.Run("click btnTerm2Confirm");
+        Assert.DoesNotContain("termsView", game.Screen);
+
+        game = new Game(dataFolder: data);
+        game.Until("Version : 1.0");
+        Assert.DoesNotContain("termsView", game.Screen);
+    }
+
+    [Fact]
+    public void TestIdLoginNewKnownAndRefused()
+    {
+        string id = NewId();
+        var game = Game.InLobby(id);
+        Assert.Contains("lbDia  \"0\"", game.Screen);
+        Assert.Contains("lbBead  \"20\"", game.Screen);
+        game.Run("click Info0");
+        Assert.Contains("objInfo/lbNickname  \"" + id + "\"", game.Screen);
+
+        game = Game.AtLogin();
+        game.Run("type inputTempLogin " + id);
+        game.Run("click btnTempLogin");
+        game.Until("scene Lobby");
+
+        game = Game.AtLogin();
+        game.Run("click btnTempLogin");
+        game.Until("Please enter an ID.");
+        Assert.DoesNotContain("inputNickname", game.Screen);
+        game.Run("click btnOneYes");
+        Assert.True(game.host.Quit);
+    }
+
+    [Fact]
+    public void GoogleLoginReachesTheLobbyOrShowsItsFailure()
+    {
+        var game = Game.AtLogin(SSGameMode.GameMode.LIVEMODE);
+        GooglePlayGames.PlayGamesPlatform.SignInFails = true;
+        Assert.DoesNotContain("btnTempLogin", game.Screen);
+        Assert.DoesNotContain("Reporter", game.Screen);
+        game.Run("click btnGoogleLogin");
+        game.Until("Google login Failed.");
+        Assert.DoesNotContain("btnGoogleLogin", game.Screen);
+        game.Run("click btnOneYes");
+        Assert.Contains("btnGoogleLogin", game.Screen);
+
+        GooglePlayGames.PlayGamesPlatform.SignInFails = false;
+        game.Run("click btnGoogleLogin");
+        game.Until("inputNickname");
+        game.Run("type inputNickname " + NewId());
+        game.Run("click btnNicknameCheck");
+        game.Until("scene Lobby");
+    }
+
+    [Fact]
+    public void MapEditorLoginGoesStraightToTheLobby()
+    {
+        var game = Game.AtLogin(SSGameMode.GameMode.MAPEDITERMODE);
+        Assert.DoesNotContain("btnTempLogin", game.Screen);
+        game.Run("click btnMapEditerLogin");
+        game.Until("scene Lobby");
+        Assert.True(GlobalManager.ISEDITOR);
+    }
+
+    [Fact]
+    public void EscapeAsksBeforeQuitting()
+    {
+        var game = Game.InLobby();
+        game.Run("key Escape");
+        game.Run("key Escape");
+        Assert.Single(game.Screen.Split('\n'), l => l.Contains("lbTitle  \"Exit\""));
+        game.Run("click btnNo");
+        Assert.DoesNotContain("Exit", game.Screen);
+
+        game = Game.AtLogin();
+        game.Run("key Escape");
+        Assert.Contains("Are you sure you want to quit the game?", game.Screen);
+        game.Run("click btnYes");
+        Assert.True(game.host.Quit);
+    }
+
+    [Fact]
+    public void ServerMessagesShowAndServerCheckStopsReconnecting()
+    {
+        var game = Game.InLobby();
+        game.host.Seconds(0.5f);
+        game.Run("server notice Maintenance at noon");
+        game.Until("Maintenance at noon");
+        game.Run("click btnOneYes");
+        Assert.False(game.host.Quit);
+
+        game.Run("server servercheck Server check now");
+        game.Until("Server check now");
+        game.host.Seconds(5);
+        game.Run("server notice Still there");
+        game.host.Seconds(1);
+        Assert.DoesNotContain("Still there", game.Screen);
+        game.Run("click btnOneYes");
+        Assert.True(game.host.Quit);
     }
 }

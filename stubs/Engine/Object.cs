@@ -48,10 +48,11 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            foreach (var go in PlayerLoop.AllLive())
-                if (go.activeInHierarchy)
-                    foreach (var c in go.components)
-                        if (type.IsInstanceOfType(c) && c) return c;
+            foreach (var root in PlayerLoop.AllLive())
+                foreach (var t in root.transform.Walk())
+                    if (t.gameObject.activeInHierarchy)
+                        foreach (var c in t.gameObject.components)
+                            if (type.IsInstanceOfType(c) && c) return c;
             return null;
         }
 
