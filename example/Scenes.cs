@@ -12,7 +12,7 @@ public static class Scenes
         PlayerLoop.RegisterScene("Logo", Logo);
         PlayerLoop.RegisterScene("Login", () => Prefab.Parse(Camera + Login.Replace("{mode}", mode.ToString()), false));
         PlayerLoop.RegisterScene("Lobby", Lobby);
-        PlayerLoop.RegisterScene("InGameRoom", () => Prefab.Parse(Camera + InGameRoom, false));
+        PlayerLoop.RegisterScene("InGameRoom", () => Prefab.Parse(InGameRoom, false));
         PlayerLoop.RegisterScene("TempScene", () => Prefab.Parse("TempStage | TempStageCtrl", false));
     }
 
@@ -36,7 +36,7 @@ Protected | Proteced
     Effect1 | AudioSource
     Effect2 | AudioSource
     Effect3 | AudioSource
-  ObjectPoolManager | ObjectPoolManager NormalParticle=$Particle/Normal1 FeverParticle=$Particle/Fever1 | BeadData
+  ObjectPoolManager | ObjectPoolManager NormalParticle=$Particle/Normal1 FeverParticle=$Particle/Fever1 beadData=@./ | BeadData
 Logo | UITexture | Logo
   ta | UITexture | TweenAlpha from=0 to=1 duration=1
 ", false);
@@ -203,5 +203,130 @@ Reporter | Reporter | ReporterGUI
         EventDelegate.Add(camera.transform.Find("TopBar/btnGiftCount").GetComponent<UIButton>().onClick, gift.GetComponent<GiftPopup>().On);
     }
 
-    const string InGameRoom = UIRoot;
+    const string InGameRoom = @"
+Main Camera | pos=4.9,8 | tag=MainCamera | Camera
+BaseGameObject
+  Manager | GameManager CustomObject=@BaseGameObject/Editor objPrefabGifticon=$InGame/GifticonReward | PlayManager BallStartTr=@BaseGameObject/BallStart
+  BallStart | pos=4.9,1
+  Editor
+    CreateTile | CreateTile XLine=$InGame/XLine YLine=$InGame/YLine CCollision=$InGame/Cell
+    ThrowPoint | pos=-1.5,1 | ThrowPoint | BoxCollider isTrigger=true size=1.5,1.5,1
+  FeverLamps | pos=4.9,16 | Fever FeverSprite=[@./lamp1,@./lamp2,@./lamp3] | BoxCollider2D size=3,0.5
+    lamp1 | SpriteRenderer sprite=lamp
+    lamp2 | SpriteRenderer sprite=lamp
+    lamp3 | SpriteRenderer sprite=lamp
+  Wall | tag=WALL | BoxCollider2D size=0.5,17
+EffectMnager | EffectMnager Effect=[$InGame/Effect1,$InGame/Effect2]
+
+UI Root | layer=5
+  Camera | layer=5 | Camera
+    UIManager | UIManager CustomUI=""@UI Root/Camera/UIManager/Custom"" PlayUI=""@UI Root/Camera/UIManager/Play"" SLabel=""@UI Root/Camera/UIManager/Play/SLabel"" ui_setfinish=""@UI Root/Camera/UIManager/Finish"" uifinish=""@UI Root/Camera/UIManager/Finish""
+      stagelabel | UILabel
+      skillCountView | UISprite spriteName=item_1
+      skillbuttonTrans
+      btnEscape | UIButton | UISprite spriteName=button_pause
+      Custom
+        Input | StageInputCtrl
+          LoadInputPanle | active=false
+            StageLoadInput | UIInput
+            LoadOkButton | UIButton | UILabel text=Load
+            LoadCloseButton | UIButton | UILabel text=Close
+          SaveInputPanle | active=false
+            SaveLabel | UILabel
+            StageSaveInput | UIInput
+            SaveOkButton | UIButton | UILabel text=Save
+            SaveCloseButton | UIButton | UILabel text=Close
+          OverwritePan | active=false
+            OverwriteLabel | UILabel
+            OverwriteOkButton | UIButton | UILabel text=Overwrite
+            OverwriteCloseButton | UIButton | UILabel text=Close
+          SaveOkLabel | UILabel text=Saved color=1,1,1,0
+        Buttons | ButtonCtrl stageInputCtrl=""@UI Root/Camera/UIManager/Custom/Input""
+          SaveButton | UIButton | UILabel text=Save
+          LoadButton | UIButton | UILabel text=Load
+          ModeButton | UIButton normalSprite=button_custom_preview | UISprite spriteName=button_custom_preview
+          ResetButton | UIButton | UILabel text=Reset
+          StageLabel | UILabel
+          SaveLabel | UILabel
+        Palette | ObjectScrollBar ScrollObject=@./List
+          List
+          pal_ExitObject | UIButton | UISprite spriteName=palette_exitobject | ScrollObject objenum=ExitObject
+          pal_Object17 | UIButton | UISprite spriteName=palette_object17 | ScrollObject objenum=Object17
+          pal_Object1 | UIButton | UISprite spriteName=palette_object1 | ScrollObject objenum=Object1
+          pal_Object2 | UIButton | UISprite spriteName=palette_object2 | ScrollObject objenum=Object2
+          pal_Object3 | UIButton | UISprite spriteName=palette_object3 | ScrollObject objenum=Object3
+          pal_Object4 | UIButton | UISprite spriteName=palette_object4 | ScrollObject objenum=Object4
+          pal_Object5 | UIButton | UISprite spriteName=palette_object5 | ScrollObject objenum=Object5
+          pal_Object8 | UIButton | UISprite spriteName=palette_object8 | ScrollObject objenum=Object8
+          pal_Object9 | UIButton | UISprite spriteName=palette_object9 | ScrollObject objenum=Object9
+          pal_Object16 | UIButton | UISprite spriteName=palette_object16 | ScrollObject objenum=Object16
+          pal_Object111 | UIButton | UISprite spriteName=palette_object111 | ScrollObject objenum=Object111
+          pal_More | UIButton | UISprite spriteName=palette_more | ScrollObject objenum=Object6
+            sel_Object6 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object6 | SelectObj eobj=Object6
+            sel_Object7 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object7 | SelectObj eobj=Object7
+            sel_Object10 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object10 | SelectObj eobj=Object10
+            sel_Object11 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object11 | SelectObj eobj=Object11
+            sel_Object12 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object12 | SelectObj eobj=Object12
+            sel_Object13 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object13 | SelectObj eobj=Object13
+            sel_Object14 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object14 | SelectObj eobj=Object14
+            sel_Object15 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object15 | SelectObj eobj=Object15
+      Play
+        SLabel | UILabel text=0 | TweenScale | UI_ScoreLabel
+        lbGoalScore | UILabel
+        PushBall | UISprite spriteName=push_ball
+      FeverLabel | UILabel text=FEVER
+      ObjectScoreLabelBox
+        label1 | active=false
+          score1 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+        label2 | active=false
+          score2 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+        label3 | active=false
+          score3 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+        label4 | active=false
+          score4 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+        label5 | active=false
+          score5 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+        label6 | active=false
+          score6 | UILabel | TweenScale | TweenPosition | ObjectScoreCtrl tws=@./ twp=@./ scoreLabel=@./
+      pausePan | active=false | PauseButton PausePan=""@UI Root/Camera/UIManager/pausePan""
+        ResumeButton | UIButton | UILabel text=Resume
+        ReStartButton | UIButton | UILabel text=Restart
+        HIghScoreButton | UIButton | UILabel text=Ranking
+        LobbyButton | UIButton | UILabel text=Lobby
+      Finish | UI_Finish | UI_SetFinish Clear_TopRank=[@./ClearPan/ClearRank1,@./ClearPan/ClearRank2,@./ClearPan/ClearRank3] Clear_TopScore=[@./ClearPan/ClearScore1,@./ClearPan/ClearScore2,@./ClearPan/ClearScore3] Fail_TopRank=[@./FailPan/FailRank1,@./FailPan/FailRank2,@./FailPan/FailRank3] Fail_TopScore=[@./FailPan/FailScore1,@./FailPan/FailScore2,@./FailPan/FailScore3]
+        ClearPan | active=false
+          lbClear | UILabel text=CLEAR
+          spClearStar | UISprite
+          objBackNormal | UISprite spriteName=back_normal
+          objBackGreat | UISprite spriteName=back_great
+          objBackExcellent | UISprite spriteName=back_excellent
+          Clear_GoalScore | UILabel
+          Clear_MYScore | UILabel
+          lbClearBeadCount | UILabel
+          ClearRank1 | UILabel
+          ClearScore1 | UILabel
+          ClearRank2 | UILabel
+          ClearScore2 | UILabel
+          ClearRank3 | UILabel
+          ClearScore3 | UILabel
+          Clear_NextButton | UIButton | UISprite
+          Clear_Retry | UIButton | UISprite
+          Clear_Lobby | UIButton | UILabel text=Lobby
+        FailPan | active=false
+          lbFail | UILabel text=FAIL
+          Fail_GoalScore | UILabel
+          Fail_MYScore | UILabel
+          lbFailBeadCount | UILabel
+          FailRank1 | UILabel
+          FailScore1 | UILabel
+          FailRank2 | UILabel
+          FailScore2 | UILabel
+          FailRank3 | UILabel
+          FailScore3 | UILabel
+          Fail_NextButton | UIButton | UISprite
+          Fail_Retry | UIButton | UISprite
+          Fail_Lobby | UIButton | UILabel text=Lobby
+      objBlackScreen | UISprite spriteName=black
+      objImageLoading | UISprite spriteName=loading
+";
 }

@@ -6,15 +6,15 @@ using UnityEngine;
 /// <summary>
 /// Lays out a field's pieces on the grid cells CreateTile uses and edits them: map 0 is
 /// GlobalManager.UserFieldMap (my field in Custom mode, another player's map in Play), any other
-/// number is that stage from ObjectLoadManager. Pieces are made under GameManager.CustomObject, so
+/// number is that stage from ObjectLoadManager. Pieces are made under the scene's GameManager, so
 /// they go with their scene.
 /// </summary>
 public class CustomManager : MonoSingleton<CustomManager>
 {
     public List<ObjectCtrl> CustomObject = new List<ObjectCtrl>();
 
-    // 새로 만든 오브젝트가 놓이는 곳 (격자 칸 사이라 아직 고정되지 않은 상태)
-    public Vector2 createPosition = new Vector2(4.92f, 7.95f);
+    // 새로 만든 오브젝트가 놓이는 곳 (격자 밖이라 아직 고정되지 않은 상태)
+    public Vector2 createPosition = new Vector2(-1.5f, 8f);
 
     public int GetMapInfoCount()
     {
@@ -91,7 +91,7 @@ public class CustomManager : MonoSingleton<CustomManager>
         if (prefab == null)
             return null;
 
-        GameObject obj = Instantiate(prefab, MonoSingleton<GameManager>.Instance.CustomObject.transform);
+        GameObject obj = Instantiate(prefab, MonoSingleton<GameManager>.Instance.transform);
         obj.transform.position = pos;
 
         ObjectCtrl objCtrl = obj.GetComponent<ObjectCtrl>();

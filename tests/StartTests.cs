@@ -58,7 +58,7 @@ public class StartTests
         string id = NewId();
         var game = Game.InLobby(id);
         Assert.Contains("lbDia  \"0\"", game.Screen);
-        Assert.Contains("lbBead  \"20\"", game.Screen);
+        Assert.Contains("lbBead  \"5\"", game.Screen);
         game.Run("click Info0");
         Assert.Contains("objInfo/lbNickname  \"" + id + "\"", game.Screen);
 

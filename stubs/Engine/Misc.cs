@@ -320,7 +320,7 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
     }
-    public class BoxCollider : Collider { }
+    public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
     public class SphereCollider : Collider { }
 
     public class Collider2D : Behaviour
@@ -328,7 +328,7 @@ namespace UnityEngine
         public bool isTrigger;
     }
     public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-    public class BoxCollider2D : Collider2D { }
+    public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 
     public struct ContactPoint2D
     {
@@ -351,6 +351,59 @@ namespace UnityEngine
     }
 
     public class PhysicMaterial : Object { }
+
+    /// <summary>
+    /// Bodies are not moved by the stand-in. It only reports the overlaps of triggers that scripts
+    /// move (objects with a kinematic Rigidbody2D, and 3D box triggers) as OnTrigger messages; the
+    /// ball's contacts come from the host's commands.
+    /// </summary>
+    static class TriggerPass
+    {
+        static readonly HashSet<(Component, Component)> touching = new HashSet<(Component, Component)>();
+
+        internal static void Step(IEnumerable<GameObject> roots)
+        {
+            var all = roots.SelectMany(r => r.GetComponentsInChildren<Component>()).Where(Enabled).ToList();
+            var movers = all.Where(c => c is Collider2D t && t.isTrigger && t.GetComponent<Rigidbody2D>() is Rigidbody2D rb && rb.isKinematic).ToList();
+            var zones = all.Where(c => c is BoxCollider b && b.isTrigger).ToList();
+            var now = new HashSet<(Component, Component)>();
+            foreach (var a in movers)
+                foreach (var b in all.Where(b => b is Collider2D && b.gameObject != a.gameObject && !(b.GetComponent<Rigidbody2D>() is Rigidbody2D rb && !rb.isKinematic)))
+                    if (Overlap(a, b)) now.Add((a, b));
+            foreach (var a in zones)
+                foreach (var b in all.Where(b => b is BoxCollider && b != a))
+                    if (Overlap(a, b)) now.Add((a, b));
+            foreach (var p in now.Except(touching).ToList()) Tell(p, "Enter");
+            foreach (var p in touching.Except(now).ToList()) Tell(p, "Exit");
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static bool Enabled(Component c)
+            => (c is Collider2D c2 && c2.enabled || c is Collider c3 && c3.enabled) && c.gameObject.activeInHierarchy;
+
+        static Vector2 Size(Component c) => c switch
+        {
+            BoxCollider2D b => b.size,
+            CircleCollider2D r => new Vector2(2 * r.radius, 2 * r.radius),
+            BoxCollider b => b.size,
+            _ => Vector2.zero,
+        };
+
+        static bool Overlap(Component a, Component b)
+        {
+            Vector3 d = a.transform.position - b.transform.position;
+            Vector2 s = (Size(a) + Size(b)) / 2;
+            return Math.Abs(d.x) < s.x && Math.Abs(d.y) < s.y;
+        }
+
+        static void Tell((Component a, Component b) p, string phase)
+        {
+            string suffix = p.a is Collider2D ? "2D" : "";
+            if (p.b && p.a && p.a.gameObject.activeInHierarchy) p.a.SendMessage("OnTrigger" + phase + suffix, p.b);
+            if (p.a && p.b && p.b.gameObject.activeInHierarchy) p.b.SendMessage("OnTrigger" + phase + suffix, p.a);
+        }
+    }
 
     public static class Physics
     {

@@ -75,7 +75,10 @@ namespace UnityEngine
                     Call(mb, "Start");
                 }
             if (Time.timeScale > 0)
+            {
                 foreach (var mb in Running()) Call(mb, "FixedUpdate");
+                TriggerPass.Step(AllLive());
+            }
             foreach (var mb in Running()) Call(mb, "Update");
             foreach (var mb in Behaviours())
                 foreach (var co in mb.coroutines.ToList()) co.Advance();

@@ -126,7 +126,7 @@ namespace UnityEngine
             {
                 string[] path = v.Substring(1).Split('/', 2);
                 GameObject root = path[0] == "." ? self : roots.First(r => r.name == path[0]);
-                GameObject go = path.Length == 1 ? root : root.transform.Find(path[1])?.gameObject
+                GameObject go = path.Length == 1 || path[1] == "" ? root : root.transform.Find(path[1])?.gameObject
                     ?? throw new ArgumentException("no object at " + v);
                 return type == typeof(GameObject) ? go : go.GetComponent(type);
             }
@@ -145,6 +145,11 @@ namespace UnityEngine
                 float[] n = v.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
                 var v3 = new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0);
                 return type == typeof(Vector2) ? (object)(Vector2)v3 : v3;
+            }
+            if (type == typeof(Color))
+            {
+                float[] n = v.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+                return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1);
             }
             if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
             {
