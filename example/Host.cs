@@ -51,7 +51,7 @@ public class Host
                 case "quit": Application.Quit(); return "";
                 case "key":
                     Input.SimulateKey((KeyCode)Enum.Parse(typeof(KeyCode), path, true));
-                    Frames(1);
+                    Frames(2);
                     return "";
                 case "click": Find(path).SendMessage("OnClick"); break;
                 case "type": Find(path).GetComponent<UIInput>().value = rest; break;
@@ -69,7 +69,8 @@ public class Host
             }
         }
         catch (ArgumentException ex) { return ex.Message; }
-        Frames(1);
+        // A player's next tap comes frames later: what this one opened has started by then.
+        Frames(2);
         return "";
     }
 
@@ -146,7 +147,7 @@ public class Host
             if (Hidden(t) || (under != null && !("/" + PathOf(t) + "/").Contains("/" + under + "/"))) continue;
             var parts = new List<string>();
             var label = t.GetComponent<UILabel>();
-            if (label != null) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");
+            if (label != null && label.alpha > 0) parts.Add("\"" + label.text.Replace("\n", "\\n") + "\"");
             var input = t.GetComponent<UIInput>();
             if (input != null) parts.Add("input [" + input.value + "]");
             var sprite = t.GetComponent<UISprite>();

@@ -205,22 +205,9 @@ Reporter | Reporter | ReporterGUI
 
     const string InGameRoom = @"
 Main Camera | pos=4.9,8 | tag=MainCamera | Camera
-BaseGameObject
-  Manager | GameManager CustomObject=@BaseGameObject/Editor objPrefabGifticon=$InGame/GifticonReward | PlayManager BallStartTr=@BaseGameObject/BallStart
-  BallStart | pos=4.9,1
-  Editor
-    CreateTile | CreateTile XLine=$InGame/XLine YLine=$InGame/YLine CCollision=$InGame/Cell
-    ThrowPoint | pos=-1.5,1 | ThrowPoint | BoxCollider isTrigger=true size=1.5,1.5,1
-  FeverLamps | pos=4.9,16 | Fever FeverSprite=[@./lamp1,@./lamp2,@./lamp3] | BoxCollider2D size=3,0.5
-    lamp1 | SpriteRenderer sprite=lamp
-    lamp2 | SpriteRenderer sprite=lamp
-    lamp3 | SpriteRenderer sprite=lamp
-  Wall | tag=WALL | BoxCollider2D size=0.5,17
-EffectMnager | EffectMnager Effect=[$InGame/Effect1,$InGame/Effect2]
-
 UI Root | layer=5
   Camera | layer=5 | Camera
-    UIManager | UIManager CustomUI=""@UI Root/Camera/UIManager/Custom"" PlayUI=""@UI Root/Camera/UIManager/Play"" SLabel=""@UI Root/Camera/UIManager/Play/SLabel"" ui_setfinish=""@UI Root/Camera/UIManager/Finish"" uifinish=""@UI Root/Camera/UIManager/Finish""
+    UIManager | UIManager CustomUI=""@UI Root/Camera/UIManager/Custom/Edit"" PlayUI=""@UI Root/Camera/UIManager/Play"" SLabel=""@UI Root/Camera/UIManager/Play/SLabel"" ui_setfinish=""@UI Root/Camera/UIManager/Finish"" uifinish=""@UI Root/Camera/UIManager/Finish""
       stagelabel | UILabel
       skillCountView | UISprite spriteName=item_1
       skillbuttonTrans
@@ -248,28 +235,29 @@ UI Root | layer=5
           ResetButton | UIButton | UILabel text=Reset
           StageLabel | UILabel
           SaveLabel | UILabel
-        Palette | ObjectScrollBar ScrollObject=@./List
-          List
-          pal_ExitObject | UIButton | UISprite spriteName=palette_exitobject | ScrollObject objenum=ExitObject
-          pal_Object17 | UIButton | UISprite spriteName=palette_object17 | ScrollObject objenum=Object17
-          pal_Object1 | UIButton | UISprite spriteName=palette_object1 | ScrollObject objenum=Object1
-          pal_Object2 | UIButton | UISprite spriteName=palette_object2 | ScrollObject objenum=Object2
-          pal_Object3 | UIButton | UISprite spriteName=palette_object3 | ScrollObject objenum=Object3
-          pal_Object4 | UIButton | UISprite spriteName=palette_object4 | ScrollObject objenum=Object4
-          pal_Object5 | UIButton | UISprite spriteName=palette_object5 | ScrollObject objenum=Object5
-          pal_Object8 | UIButton | UISprite spriteName=palette_object8 | ScrollObject objenum=Object8
-          pal_Object9 | UIButton | UISprite spriteName=palette_object9 | ScrollObject objenum=Object9
-          pal_Object16 | UIButton | UISprite spriteName=palette_object16 | ScrollObject objenum=Object16
-          pal_Object111 | UIButton | UISprite spriteName=palette_object111 | ScrollObject objenum=Object111
-          pal_More | UIButton | UISprite spriteName=palette_more | ScrollObject objenum=Object6
-            sel_Object6 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object6 | SelectObj eobj=Object6
-            sel_Object7 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object7 | SelectObj eobj=Object7
-            sel_Object10 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object10 | SelectObj eobj=Object10
-            sel_Object11 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object11 | SelectObj eobj=Object11
-            sel_Object12 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object12 | SelectObj eobj=Object12
-            sel_Object13 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object13 | SelectObj eobj=Object13
-            sel_Object14 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object14 | SelectObj eobj=Object14
-            sel_Object15 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object15 | SelectObj eobj=Object15
+        Edit
+          Palette | ObjectScrollBar ScrollObject=@./List
+            List
+              pal_ExitObject | UIButton | UISprite spriteName=palette_exitobject | ScrollObject objenum=ExitObject
+              pal_Object17 | UIButton | UISprite spriteName=palette_object17 | ScrollObject objenum=Object17
+              pal_Object1 | UIButton | UISprite spriteName=palette_object1 | ScrollObject objenum=Object1
+              pal_Object2 | UIButton | UISprite spriteName=palette_object2 | ScrollObject objenum=Object2
+              pal_Object3 | UIButton | UISprite spriteName=palette_object3 | ScrollObject objenum=Object3
+              pal_Object4 | UIButton | UISprite spriteName=palette_object4 | ScrollObject objenum=Object4
+              pal_Object5 | UIButton | UISprite spriteName=palette_object5 | ScrollObject objenum=Object5
+              pal_Object8 | UIButton | UISprite spriteName=palette_object8 | ScrollObject objenum=Object8
+              pal_Object9 | UIButton | UISprite spriteName=palette_object9 | ScrollObject objenum=Object9
+              pal_Object16 | UIButton | UISprite spriteName=palette_object16 | ScrollObject objenum=Object16
+              pal_Object111 | UIButton | UISprite spriteName=palette_object111 | ScrollObject objenum=Object111
+              pal_More | UIButton | UISprite spriteName=palette_more | ScrollObject objenum=Object6
+                sel_Object6 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object6 | SelectObj eobj=Object6
+                sel_Object7 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object7 | SelectObj eobj=Object7
+                sel_Object10 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object10 | SelectObj eobj=Object10
+                sel_Object11 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object11 | SelectObj eobj=Object11
+                sel_Object12 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object12 | SelectObj eobj=Object12
+                sel_Object13 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object13 | SelectObj eobj=Object13
+                sel_Object14 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object14 | SelectObj eobj=Object14
+                sel_Object15 | tag=SELECTOBJ | UIButton | UISprite spriteName=palette_object15 | SelectObj eobj=Object15
       Play
         SLabel | UILabel text=0 | TweenScale | UI_ScoreLabel
         lbGoalScore | UILabel
@@ -328,5 +316,18 @@ UI Root | layer=5
           Fail_Lobby | UIButton | UILabel text=Lobby
       objBlackScreen | UISprite spriteName=black
       objImageLoading | UISprite spriteName=loading
+BaseGameObject
+  Manager | GameManager CustomObject=@BaseGameObject/Editor objPrefabGifticon=$InGame/GifticonReward | PlayManager BallStartTr=@BaseGameObject/BallStart
+  BallStart | pos=4.9,1
+  Editor
+    CreateTile | CreateTile XLine=$InGame/XLine YLine=$InGame/YLine CCollision=$InGame/Cell
+    ThrowPoint | pos=-1.5,1 | ThrowPoint | BoxCollider isTrigger=true size=1.5,1.5,1
+  FeverLamps | pos=4.9,16 | Fever FeverSprite=[@./lamp1,@./lamp2,@./lamp3] | BoxCollider2D size=3,0.5
+    lamp1 | SpriteRenderer sprite=lamp
+    lamp2 | SpriteRenderer sprite=lamp
+    lamp3 | SpriteRenderer sprite=lamp
+  Wall | tag=WALL | BoxCollider2D size=0.5,17
+EffectMnager | EffectMnager Effect=[$InGame/Effect1,$InGame/Effect2]
+
 ";
 }

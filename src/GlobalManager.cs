@@ -71,7 +71,7 @@ public static class GlobalManager
     // 랭킹보드에 노출할 개인 스테이지 랭킹 기록
     public static List<StageRank> UserRankStage = new List<StageRank>();
 
-    public static List<ShopItemInfo> ShopItemInfoList;
+    public static List<ShopItemInfo> ShopItemInfoList = new List<ShopItemInfo>();
 
     // 인게임 도감창 아이콘 출력하기위한 정보 리스트
     public static List<ShopItemInfoAdditory> ShopItemInfoAdditoryList = new List<ShopItemInfoAdditory>

@@ -209,6 +209,7 @@ public class StageInputCtrl : MonoBehaviour
 
     private void SetSaveAlphaRoutine()
     {
+        StartCoroutine(AlphaSaveLabel());
     }
 
     /// <summary>

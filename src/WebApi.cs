@@ -562,6 +562,8 @@ public class WebApi : MonoSingleton<WebApi>
 
             if(ret.Result == 1)
             {
+                if (action != null)
+                    action();
             }
         };
 

@@ -59,7 +59,11 @@ public class Game
     public string Screen => Host.Screen();
 
     /// <summary>Steps frames until the screen shows the text (or the condition holds).</summary>
-    public void Until(string text, float seconds = 15) => Until(() => Screen.Contains(text), seconds, text);
+    public void Until(string text, float seconds = 15)
+    {
+        Until(() => Screen.Contains(text), seconds, text);
+        host.Frames(2);
+    }
 
     public void Until(Func<bool> condition, float seconds = 15, string what = "condition")
     {
@@ -91,6 +95,7 @@ public class Game
         game.Run("type inputNickname " + nickname);
         game.Run("click btnNicknameCheck");
         game.Until(() => Host.Screen().StartsWith("scene Lobby") && !Host.Screen().Contains("objImageLoading"));
+        game.host.Frames(1);
         return game;
     }
 }

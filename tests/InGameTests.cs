@@ -1,0 +1,326 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J19 play, J20 stage end, J21 exit-block skill, J22 pause, J23 map editor, and the rules they rest on.</summary>
+public class InGameTests
+{
+    /// <summary>From the Lobby, stage N's entry and Start, until the ball is there.</summary>
+    static void StartStage(Game game, int stage)
+    {
+        game.Run($"click stage_{stage}/stagebutton");
+        game.Run("click StartButton");
+        game.Until("BallStart/Ball1(Clone)");
+    }
+
+    static void Shoot(Game game)
+    {
+        game.Run("press Ball1(Clone)");
+        game.Run("drag Ball1(Clone) 4.9 5");
+        game.Run("release Ball1(Clone)");
+    }
+
+    /// <summary>Hits the pieces until the score reaches the goal, then sends the ball out of the exit.</summary>
+    static void Clear(Game game, string piece, int goal)
+    {
+        Shoot(game);
+        for (int i = 0; i < 10 && GlobalManager.Score < goal; i++) game.Run($"hit {piece}(Clone)/playMod");
+        game.Run("hit ExitObject(Clone)/playMod");
+        game.Until("CLEAR");
+        game.Run("wait 0.5");
+    }
+
+    [Fact]
+    public void PlayingAStageScoresHitsWithCombosEffectsAndFever()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        Assert.Equal(4, GlobalManager.BeadCount);
+        Assert.Contains("lbGoalScore  \"20\"", game.Screen);
+
+        game.Run("press Ball1(Clone)");
+        game.Run("drag Ball1(Clone) 4.9 5");
+        Assert.True(GameObject.Find("BaseGameObject/BallStart/Ball1(Clone)").GetComponent<Rigidbody2D>().velocity.y > 0);
+        Assert.DoesNotContain("PushBall", game.Screen);
+        game.Run("release Ball1(Clone)");
+
+        game.Run("hit Object1(Clone)/playMod");
+        game.Run("hit Object1(Clone)/playMod");
+        game.Run("hit Object2(Clone)/playMod");
+        Assert.Contains("SLabel  \"40\"", game.Screen);
+        Assert.Contains("score2  \"20\"", game.Screen);
+        Assert.Contains("Object1(Clone)  sprite object1_on", game.Screen);
+        Assert.Contains("Object1(Clone)/playMod/Effect1(Clone)", game.Screen);
+        Assert.Contains(GameObject.Find("Protected/ObjectPoolManager").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying);
+        game.Run("wait 3.1");
+        Assert.Contains("Object1(Clone)  sprite object1_off", game.Screen);
+        Assert.DoesNotContain("Effect1(Clone)", game.Screen);
+        game.Run("hit Object1(Clone)/playMod");
+        Assert.Contains("SLabel  \"50\"", game.Screen);
+
+        Assert.DoesNotContain("FEVER", game.Screen);
+        for (int i = 0; i < 3; i++) game.Run("hit FeverLamps");
+        Assert.Contains("FEVER", game.Screen);
+        Assert.True(GlobalManager.Fever);
+        game.Run("wait 5.1");
+        Assert.False(GlobalManager.Fever);
+        Assert.DoesNotContain("FEVER", game.Screen);
+    }
+
+    [Fact]
+    public void ComboMultiplierGrowsUntilFiftyAndResetsAfterAPause()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        Shoot(game);
+        for (int i = 0; i < 55; i++) game.host.Execute("hit Object1(Clone)/playMod");
+        int before = GlobalManager.Score;
+        game.Run("hit Object1(Clone)/playMod");
+        Assert.Equal(500, GlobalManager.Score - before);
+        game.Run("wait 0.6");
+        before = GlobalManager.Score;
+        game.Run("hit Object1(Clone)/playMod");
+        Assert.Equal(10, GlobalManager.Score - before);
+    }
+
+    [Fact]
+    public void TheBallSpeedIsClampedAndKeptMovingOnceShot()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        var body = GameObject.Find("BaseGameObject/BallStart/Ball1(Clone)").GetComponent<Rigidbody2D>();
+        Shoot(game);
+        body.velocity = new Vector2(100, 0);
+        game.host.Frames(1);
+        Assert.InRange(body.velocity.sqrMagnitude, 1, 2000.1f);
+        body.velocity = new Vector2(3, 0);
+        game.host.Frames(1);
+        Assert.True(body.velocity.sqrMagnitude >= 99.9f);
+    }
+
+    [Fact]
+    public void SpecialPiecesActOnTheBall()
+    {
+        var game = Game.InLobby();
+        foreach (int stage in new[] { 1, 2 })
+        {
+            StartStage(game, stage);
+            Clear(game, stage == 1 ? "Object1" : "Object4", stage == 1 ? 20 : 30);
+            game.Run("click Clear_Lobby");
+            game.Until("stage_3");
+            game.Until(() => !game.Screen.Contains("objImageLoading"));
+        }
+        StartStage(game, 3);
+        Shoot(game);
+        var ball = GameObject.Find("BaseGameObject/BallStart/Ball1(Clone)");
+        var body = ball.GetComponent<Rigidbody2D>();
+
+        body.velocity = new Vector2(10, 0);
+        game.Run("hit Object11(Clone)/playMod");
+        Assert.True(body.velocity.x > 14);
+
+        body.velocity = Vector2.zero;
+        game.Run("stay Object6(Clone)/playMod");
+        Assert.True(body.velocity.x < 0);
+
+        body.velocity = Vector2.zero;
+        game.Run("enter Object7(Clone)/playMod");
+        Assert.True(body.velocity.y > 5);
+
+        game.Run("enter Object10(Clone)/playMod");
+        game.Run("wait 1.1");
+        Assert.Equal(GameObject.Find("BaseGameObject/Manager/Object10(Clone)/playMod/point").transform.position, ball.transform.position);
+
+        for (int i = 0; i < 3; i++) game.Run("hit Object111(Clone)/playMod");
+        game.Run("wait 2.1");
+        Assert.DoesNotContain("Object111(Clone)", game.Screen);
+
+        var flip = GameObject.Find("BaseGameObject/Manager/Object15(Clone)/playMod/flip").transform;
+        float y = flip.eulerAngles.y;
+        game.Run("wait 0.1");
+        Assert.NotEqual(y, flip.eulerAngles.y);
+    }
+
+    [Fact]
+    public void StageEndsInClearOrFailAndMovesOnUntilComingSoon()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        Shoot(game);
+        game.Run("hit Object1(Clone)/playMod");
+        game.Run("hit Object17(Clone)/playMod");
+        game.Until("FAIL");
+        Assert.Contains("Fail_GoalScore  \"20\"", game.Screen);
+        Assert.Contains("Fail_MYScore  \"10\"", game.Screen);
+        Assert.Contains("Fail_NextButton  sprite button_nextstage, button (disabled)", game.Screen);
+        game.Run("click Fail_Retry");
+        game.Until(() => GlobalManager.BeadCount == 3 && game.Screen.Contains("BallStart/Ball1(Clone)"));
+
+        Clear(game, "Object1", 20);
+        Assert.Contains("Clear_MYScore  \"30\"", game.Screen);
+        Assert.Contains("spClearStar  sprite star_win_excellent", game.Screen);
+        game.Run("click Clear_NextButton");
+        game.Until("stagelabel  \"2\"");
+        game.Until("BallStart/Ball1(Clone)");
+        Assert.Equal(2, GlobalManager.BeadCount);
+
+        Clear(game, "Object4", 30);
+        game.Run("click Clear_NextButton");
+        game.Until("stagelabel  \"3\"");
+        game.Until("BallStart/Ball1(Clone)");
+        Clear(game, "Object111", 40);
+        Assert.Contains("lbClearBeadCount  \"1\"", game.Screen);
+        game.Run("click Clear_NextButton");
+        game.Until("Coming soon");
+        game.Run("click btnOneYes");
+        game.Until("scene Lobby");
+        game.Until("stage_3/objClear");
+    }
+
+    [Fact]
+    public void ExitBlockSkillStopsTimeUntilItsAnimationEnds()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        game.Run("click ExitSkillButton(Clone)");
+        Assert.Equal(1f, Time.timeScale);
+        Shoot(game);
+        game.Run("hit Object1(Clone)/playMod");
+        game.Run("click ExitSkillButton(Clone)");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("objBlackScreen", game.Screen);
+        Assert.Contains("skillCountView  sprite item\n", game.Screen);
+        game.Run("hit ExitObject(Clone)/playMod");
+        game.Run("wait 1.1");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("objBlackScreen", game.Screen);
+        game.Run("wait 2.5");
+        Assert.DoesNotContain("CLEAR", game.Screen);
+        game.Run("click ExitSkillButton(Clone)");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void PauseResumesRestartsAndLeaves()
+    {
+        var game = Game.InLobby();
+        StartStage(game, 1);
+        game.Run("key Escape");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Contains("pausePan/ResumeButton", game.Screen);
+        game.Run("click ResumeButton");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("pausePan", game.Screen);
+
+        game.Run("key Escape");
+        game.Run("click ReStartButton");
+        game.Until(() => GlobalManager.BeadCount == 3 && game.Screen.Contains("BallStart/Ball1(Clone)") && !game.Screen.Contains("pausePan"));
+
+        game.Run("key Escape");
+        game.Run("click LobbyButton");
+        game.Until("scene Lobby");
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void EditorCreatesSnapsThrowsPreviewsAndSavesOnline()
+    {
+        var game = Game.InLobby();
+        game.Run("click Custom0");
+        game.Run("click btnCustomMaking");
+        game.Until("pal_Object1");
+        game.Run("click pal_Object1");
+        game.Run("click pal_ExitObject");
+        game.Run("click pal_Object2");
+        game.Run("click pal_More");
+        game.Run("click sel_Object6");
+        game.Run("wait 0.1");
+        Assert.Contains("Object1(Clone)/customMod/object_2dCrash/notPlaced", game.Screen);
+
+        game.Run("drag Object1(Clone)/customMod 2.7 5.2");
+        game.Run("wait 0.1");
+        game.Run("release Object1(Clone)/customMod");
+        Assert.Contains("Object1(Clone)  sprite object1_off at (2.69, 5.30", game.Screen);
+        Assert.DoesNotContain("Object1(Clone)/customMod/object_2dCrash/notPlaced", game.Screen);
+        game.Run("drag ExitObject(Clone)/customMod 4.475 14.84");
+        game.Run("wait 0.1");
+        game.Run("release ExitObject(Clone)/customMod");
+        game.Run("drag Object6(Clone)/customMod -1.5 1");
+        game.Run("wait 0.1");
+        game.Run("release Object6(Clone)/customMod");
+        Assert.DoesNotContain("Object6(Clone)", game.Screen);
+
+        game.Run("click ModeButton");
+        Assert.DoesNotContain("Object2(Clone)", game.Screen);
+        Assert.Contains("ModeButton  sprite button_custom_pause", game.Screen);
+        Shoot(game);
+        game.Run("hit Object1(Clone)/playMod");
+        game.Run("key Escape");
+        game.Run("click ReStartButton");
+        Assert.Contains("SLabel  \"0\"", game.Screen);
+        Shoot(game);
+        game.Run("hit ExitObject(Clone)/playMod");
+        game.Until("CustomMapSavePopupPanel(Clone)/btnSave");
+        game.Run("click CustomMapSavePopupPanel(Clone)/btnSave");
+        game.Until("btnSave  \"Save\", sprite button_save, button (disabled)");
+        Assert.Equal(2, GlobalManager.UserFieldMap.Count);
+        game.Run("click btnRevise");
+        Assert.Contains("ModeButton  sprite button_custom_preview", game.Screen);
+
+        game.Run("click SaveButton");
+        game.Until("SaveOkLabel  \"Saved\"");
+        game.Run("wait 1.1");
+        Assert.DoesNotContain("SaveOkLabel", game.Screen);
+
+        game.Run("click ResetButton");
+        Assert.DoesNotContain("Object1(Clone)", game.Screen);
+        game.Run("click LoadButton");
+        game.Run("wait 0.1");
+        Assert.Contains("Object1(Clone)  sprite object1_off at (2.69, 5.30", game.Screen);
+        Assert.Contains("ExitObject(Clone)", game.Screen);
+        Assert.DoesNotContain("notPlaced", game.Screen);
+
+        game.Run("key Escape");
+        game.Run("click btnYes");
+        game.Until("scene Lobby");
+    }
+
+    [Fact]
+    public void MapEditorSavesToAStageNumberAfterAskingAndLoadsIt()
+    {
+        var game = Game.AtLogin(SSGameMode.GameMode.MAPEDITERMODE);
+        game.Run("click btnMapEditerLogin");
+        game.Until("Custom0");
+        game.Run("click btnClose");
+        game.Run("click Custom0");
+        game.Run("click btnCustomMaking");
+        game.Until("pal_Object3");
+        game.Run("click pal_Object3");
+        game.Run("drag Object3(Clone)/customMod 0.895 1.06");
+        game.Run("wait 0.1");
+        game.Run("release Object3(Clone)/customMod");
+
+        game.Run("click SaveButton");
+        game.Run("type StageSaveInput 1");
+        game.Run("click SaveOkButton");
+        Assert.Contains("OverwriteLabel  \"1", game.Screen);
+        game.Run("click OverwriteOkButton");
+        Assert.DoesNotContain("OverwritePan", game.Screen);
+
+        game.Run("click SaveButton");
+        game.Run("type StageSaveInput 7");
+        game.Run("click SaveOkButton");
+        Assert.DoesNotContain("OverwritePan", game.Screen);
+
+        game.Run("click LoadButton");
+        game.Run("type StageLoadInput 2");
+        game.Run("click LoadOkButton");
+        Assert.Contains("Object8(Clone)", game.Screen);
+        game.Run("click LoadButton");
+        game.Run("type StageLoadInput 1");
+        game.Run("click LoadOkButton");
+        Assert.Contains("Object3(Clone)  sprite object3_off at (0.90, 1.06", game.Screen);
+        Assert.DoesNotContain("ExitObject(Clone)", game.Screen);
+        Assert.Contains("\"stage\":7", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "mapinfo.txt")));
+    }
+}
