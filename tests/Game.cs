@@ -70,7 +70,7 @@ public class Game
         var end = DateTime.Now.AddSeconds(seconds);
         while (!condition())
         {
-            Assert.True(DateTime.Now < end && !host.Quit, "never reached: " + what + "\n" + Screen);
+            Assert.True(DateTime.Now < end && !host.Quit, "never reached: " + what + "\n" + string.Join("\n", Debug.lines.Where(l => l.StartsWith("ERROR"))) + "\n" + Screen);
             host.Frames(1);
         }
     }

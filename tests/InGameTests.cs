@@ -263,7 +263,7 @@ public class InGameTests
         game.Until("CustomMapSavePopupPanel(Clone)/btnSave");
         game.Run("click CustomMapSavePopupPanel(Clone)/btnSave");
         game.Until("btnSave  \"Save\", sprite button_save, button (disabled)");
-        Assert.Equal(2, GlobalManager.UserFieldMap.Count);
+        game.Until(() => GlobalManager.UserFieldMap.Count == 2);
         game.Run("click btnRevise");
         Assert.Contains("ModeButton  sprite button_custom_preview", game.Screen);
 

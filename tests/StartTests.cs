@@ -58,7 +58,7 @@ public class StartTests
         string id = NewId();
         var game = Game.InLobby(id);
         Assert.Contains("lbDia  \"0\"", game.Screen);
-        Assert.Contains("lbBead  \"5\"", game.Screen);
+        Assert.Equal(5, GlobalManager.BeadCount);
         game.Run("click Info0");
         Assert.Contains("objInfo/lbNickname  \"" + id + "\"", game.Screen);
 

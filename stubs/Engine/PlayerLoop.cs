@@ -260,16 +260,18 @@ namespace UnityEngine
             owner.coroutines.Remove(this);
         }
 
+        /// <summary>What a coroutine waits on is looked at from the next frame on, as in Unity.</summary>
         bool Ready()
         {
+            if (!(waiting is Coroutine) && Time.frameCount <= yieldFrame) return false;
             switch (waiting)
             {
-                case null: return Time.frameCount > yieldFrame;
+                case null: return true;
                 case WaitForSeconds _: return Time.time >= until;
                 case CustomYieldInstruction c: return !c.keepWaiting;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine other: return other.done;
-                default: return Time.frameCount > yieldFrame;
+                default: return true;
             }
         }
 
@@ -298,7 +300,7 @@ namespace UnityEngine
                 waiting = y;
                 yieldFrame = Time.frameCount;
                 if (y is WaitForSeconds w) until = Time.time + w.seconds;
-                if (!Ready() || y == null || !(y is Coroutine || y is AsyncOperation || y is CustomYieldInstruction)) return;
+                if (!(y is Coroutine c && c.done)) return;
             }
         }
     }
