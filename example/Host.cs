@@ -74,12 +74,14 @@ public class Host
         return "";
     }
 
-    /// <summary>An active object by name, or by the end of its path ("Popup(Clone)/btnYes").</summary>
+    /// <summary>An active object by name, or by the end of its path ("Popup(Clone)/btnYes"); "#2" picks the second.</summary>
     public static GameObject Find(string path)
     {
         if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
+        string[] parts = path.Split('#');
+        int skip = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
         foreach (var t in Active())
-            if (PathOf(t) == path || PathOf(t).EndsWith("/" + path)) return t.gameObject;
+            if ((PathOf(t) == parts[0] || PathOf(t).EndsWith("/" + parts[0])) && skip-- == 0) return t.gameObject;
         throw new ArgumentException("no active object " + path);
     }
 

@@ -102,7 +102,7 @@ Reporter | Reporter | ReporterGUI
       btnSetting | UIButton | UISprite spriteName=button_setting
       btnGifticon | UIButton | UISprite spriteName=button_gift
       btnGiftCount | UIButton | UISprite spriteName=button_gifticon
-    Stages | UIPanel | UIScrollView | SpringPanel
+    Stages | UIPanel | UIScrollView | SpringPanel enabled=false
       stageManager | StageManager panelStages=""@UI Root/Camera/Stages"" lobbyManager=""@UI Root/Camera/Manager"" | StageGenerateCtrl StageObj=$Lobby/Stage | UIGrid arrangement=Vertical cellHeight=150 | UIWidget
       transFirst | pos=-100,0
       transSecond | pos=0,0
@@ -138,7 +138,7 @@ Reporter | Reporter | ReporterGUI
       texUserImage | UITexture
       lbNickname | UILabel
       btnBallChange | UIButton | UISprite spriteName=button_ball
-      scrollview | UIPanel | UIScrollView | SpringPanel
+      scrollview | UIPanel | UIScrollView | SpringPanel enabled=false
         grid | UIGrid arrangement=Vertical cellHeight=60
       objDownscrollui | UISprite spriteName=arrow_down
     objMail | active=false | MailManager prefabMail=$Lobby/Mail

@@ -75,6 +75,25 @@ public class Game
         }
     }
 
+    static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+    /// <summary>Calls the server stand-in directly, to set up what other players or earlier games left.</summary>
+    public static Newtonsoft.Json.Linq.JObject Api(string path, object body = null)
+    {
+        string url = "http://" + server + "/api/" + path;
+        string json = body == null ? http.GetStringAsync(url).Result
+            : http.PostAsync(url, new System.Net.Http.StringContent(JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+        return Newtonsoft.Json.Linq.JObject.Parse(json);
+    }
+
+    /// <summary>The account as the server has it after logging in with the ID (made if new).</summary>
+    public static int Account(string id, string nickname = null)
+    {
+        int user = (int)Api("login/Test", new { Token = id })["UserId"];
+        Api("login/CreateNickname", new { UserId = user, Nickname = nickname ?? id });
+        return user;
+    }
+
     /// <summary>At the Login screen, the terms already agreed.</summary>
     public static Game AtLogin(SSGameMode.GameMode mode = SSGameMode.GameMode.TESTMODE)
     {
@@ -85,15 +104,18 @@ public class Game
     }
 
     /// <summary>Logged in with a new test ID and nickname, the Lobby loaded.</summary>
-    public static Game InLobby(string nickname = null)
+    public static Game InLobby(string nickname = null, bool known = false)
     {
         var game = AtLogin();
         nickname ??= "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
         game.Run("type inputTempLogin " + nickname);
         game.Run("click btnTempLogin");
-        game.Until("inputNickname");
-        game.Run("type inputNickname " + nickname);
-        game.Run("click btnNicknameCheck");
+        if (!known)
+        {
+            game.Until("inputNickname");
+            game.Run("type inputNickname " + nickname);
+            game.Run("click btnNicknameCheck");
+        }
         game.Until(() => Host.Screen().StartsWith("scene Lobby") && !Host.Screen().Contains("objImageLoading"));
         game.host.Frames(1);
         return game;

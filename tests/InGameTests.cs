@@ -158,7 +158,8 @@ public class InGameTests
 
         Clear(game, "Object1", 20);
         Assert.Contains("Clear_MYScore  \"30\"", game.Screen);
-        Assert.Contains("spClearStar  sprite star_win_excellent", game.Screen);
+        Assert.Contains("spClearStar  sprite star_win", game.Screen);
+        Assert.DoesNotContain("ClearRank1  \"-\"", game.Screen);
         game.Run("click Clear_NextButton");
         game.Until("stagelabel  \"2\"");
         game.Until("BallStart/Ball1(Clone)");

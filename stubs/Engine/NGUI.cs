@@ -112,10 +112,16 @@ public class UIScrollView : MonoBehaviour
     public void ResetPosition() { }
 }
 
-/// <summary>Moves a panel to a target position (at once: nothing is drawn).</summary>
+/// <summary>While enabled, moves its panel to the target position (at once: nothing is drawn), then stops.</summary>
 public class SpringPanel : MonoBehaviour
 {
     public Vector3 target;
+
+    void Update()
+    {
+        transform.localPosition = target;
+        enabled = false;
+    }
 
     public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
     {

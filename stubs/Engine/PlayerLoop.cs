@@ -31,6 +31,7 @@ namespace UnityEngine
             foreach (var r in roots.ToList()) DestroyNow(r);
             roots.Clear();
             destroyQueue.Clear();
+            nextFrame.Clear();
             pendingScene = null;
             quitRequested = false;
             Time.Reset();
@@ -65,9 +66,17 @@ namespace UnityEngine
             foreach (var r in fresh) if (r.activeInHierarchy) Activate(r);
         }
 
+        static List<Action> nextFrame = new List<Action>();
+
+        /// <summary>For stand-ins whose answer comes later (an ad that has played): runs at the next frame.</summary>
+        internal static void NextFrame(Action action) => nextFrame.Add(action);
+
         /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, then the frame's end.</summary>
         public static void Step()
         {
+            var due = nextFrame;
+            nextFrame = new List<Action>();
+            foreach (var a in due) a();
             foreach (var mb in Behaviours())
                 if (!mb.started && mb.awoken && mb.enabledValue && mb.gameObject.activeInHierarchy)
                 {

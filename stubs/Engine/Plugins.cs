@@ -264,7 +264,7 @@ namespace UnityEngine.Advertisements
         public Action<ShowResult> resultCallback;
     }
 
-    /// <summary>Ads stand-in: ready once initialised; Show reports nextResult (Finished unless set).</summary>
+    /// <summary>Ads stand-in: ready once initialised; Show reports nextResult (Finished unless set) once the ad has played, a frame later.</summary>
     public static class Advertisement
     {
         static bool initialized;
@@ -273,7 +273,11 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId) => initialized = true;
         public static bool IsReady(string placementId) => initialized;
 
-        public static void Show(string placementId, ShowOptions options) => options?.resultCallback?.Invoke(nextResult);
+        public static void Show(string placementId, ShowOptions options)
+        {
+            ShowResult result = nextResult;
+            PlayerLoop.NextFrame(() => options?.resultCallback?.Invoke(result));
+        }
     }
 }
 

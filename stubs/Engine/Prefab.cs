@@ -3,6 +3,7 @@
 //
 // Format: one object a line, children indented two spaces deeper than their parent.
 //   Name | key=value ... | Component field=value ... | Component ...
+// A component's enabled=false starts it disabled.
 // Object keys: active=false, tag=NAME, layer=N, pos=x,y[,z]. Field values: text ("quoted" when it
 // has spaces, \n for a line break), numbers, enum names, x,y[,z] vectors, [a,b] lists,
 // @Root/Child/Path for an object or component in the same text (@./Child below this object),
@@ -53,6 +54,7 @@ namespace UnityEngine
                         {
                             int eq = t.IndexOf('=');
                             string key = t.Substring(0, eq), value = Unquote(t.Substring(eq + 1));
+                            if (key == "enabled" && c is Behaviour b) { b.enabledValue = bool.Parse(value); continue; }
                             FieldInfo f = FindField(type, key);
                             if (f == null) throw new ArgumentException($"{type.Name} has no field {key}");
                             if (value.StartsWith("@") || value.StartsWith("[@")) links.Add((c, f, value));
