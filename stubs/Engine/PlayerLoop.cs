@@ -36,6 +36,7 @@ namespace UnityEngine
             quitRequested = false;
             Time.Reset();
             Input.Clear();
+            lock (Debug.lines) Debug.lines.Clear();
         }
 
         internal static void AddRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
