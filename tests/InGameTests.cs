@@ -47,6 +47,7 @@ public class InGameTests
         game.Run("hit Object1(Clone)/playMod");
         game.Run("hit Object1(Clone)/playMod");
         game.Run("hit Object2(Clone)/playMod");
+        Assert.False(new Vector3(4.9f, 8, 0) == GameObject.Find("Main Camera").transform.position);
         Assert.Contains("SLabel  \"40\"", game.Screen);
         Assert.Contains("score2  \"20\"", game.Screen);
         Assert.Contains("Object1(Clone)  sprite object1_on", game.Screen);
@@ -54,6 +55,7 @@ public class InGameTests
         Assert.Contains(GameObject.Find("Protected/ObjectPoolManager").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying);
         game.Run("wait 3.1");
         Assert.Contains("Object1(Clone)  sprite object1_off", game.Screen);
+        Assert.True(new Vector3(4.9f, 8, 0) == GameObject.Find("Main Camera").transform.position);
         Assert.DoesNotContain("Effect1(Clone)", game.Screen);
         game.Run("hit Object1(Clone)/playMod");
         Assert.Contains("SLabel  \"50\"", game.Screen);
@@ -164,8 +166,11 @@ public class InGameTests
         game.Until("stagelabel  \"2\"");
         game.Until("BallStart/Ball1(Clone)");
         Assert.Equal(2, GlobalManager.BeadCount);
+        Assert.Contains("GifticonReward(Clone)/texGifticon  texture gifticon_1", game.Screen);
 
         Clear(game, "Object4", 30);
+        game.Until(() => GlobalManager.currentGameGifticonType == 0);
+        Assert.Equal(1, (int)Game.Api($"gifticon/{GlobalManager.UserId}")["GifticonList"][0]["Cnt"]);
         game.Run("click Clear_NextButton");
         game.Until("stagelabel  \"3\"");
         game.Until("BallStart/Ball1(Clone)");
@@ -176,6 +181,26 @@ public class InGameTests
         game.Run("click btnOneYes");
         game.Until("scene Lobby");
         game.Until("stage_3/objClear");
+    }
+
+    [Fact]
+    public void WithoutBeadsTheResultScreenTurnsNextAndRetryOff()
+    {
+        string id = "id" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        int user = Game.Account(id);
+        for (int i = 0; i < 4; i++) Game.Api($"game/{user}/1");
+        var game = Game.InLobby(id, known: true);
+        StartStage(game, 1);
+        Assert.Equal(0, GlobalManager.BeadCount);
+        Clear(game, "Object1", 20);
+        Assert.Contains("lbClearBeadCount  \"0\"", game.Screen);
+        Assert.Equal(Color.red, GameObject.Find("UI Root/Camera/UIManager/Finish/ClearPan/lbClearBeadCount").GetComponent<UILabel>().color);
+        Assert.Contains("Clear_NextButton  sprite button_nextstage, button (disabled)", game.Screen);
+        Assert.Contains("Clear_Retry  sprite button_retry, button (disabled)", game.Screen);
+        game.Run("click Clear_NextButton");
+        Assert.Equal(1, GlobalManager.StageNum);
+        game.Run("click Clear_Lobby");
+        game.Until("scene Lobby");
     }
 
     [Fact]
