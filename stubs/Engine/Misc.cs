@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly bool echo = Environment.GetEnvironmentVariable("UNITY_LOG") == "1";
 
         public static void Log(object message) => Add(message?.ToString(), false);
-        public static void LogWarning(object message) => Add(message?.ToString(), false);
         public static void LogError(object message) => Add("ERROR " + message, true);
 
         static void Add(string line, bool error)
@@ -142,7 +141,6 @@ namespace UnityEngine
         public static float deltaTime => step * timeScale;
         public static float unscaledDeltaTime => step;
         public static float fixedDeltaTime => step;
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Advance()
         {
@@ -306,13 +304,11 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float mass = 1f;
-        public float gravityScale = 1f;
-        public float angularVelocity;
         public bool isKinematic;
 
+        /// <summary>Mass 1: an impulse adds the force, a force adds it over one fixed step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-            => velocity += mode == ForceMode2D.Impulse ? force / mass : force * Time.fixedDeltaTime / mass;
+            => velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
     }
 
     public class Collider : Component

@@ -10,33 +10,20 @@ public class EventDelegate
     public delegate void Callback();
 
     readonly Callback callback;
-    public bool oneShot;
 
     public EventDelegate(Callback call) => callback = call;
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback) => Add(list, callback, false);
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
-        var d = new EventDelegate(callback) { oneShot = oneShot };
+        var d = new EventDelegate(callback);
         list.Add(d);
         return d;
-    }
-
-    public static void Set(List<EventDelegate> list, Callback callback)
-    {
-        list.Clear();
-        Add(list, callback);
     }
 
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
-        foreach (var d in list.ToList())
-        {
-            if (d.oneShot) list.Remove(d);
-            d.callback?.Invoke();
-        }
+        foreach (var d in list.ToList()) d.callback?.Invoke();
     }
 }
 
@@ -56,7 +43,6 @@ public class UIWidget : UIRect
     public Color color = Color.white;
     public int width = 100;
     public int height = 100;
-    public int depth;
 
     public override float alpha { get => color.a; set => color.a = value; }
 
@@ -68,7 +54,7 @@ public class UILabel : UIWidget
 {
     public string text = "";
     public int fontSize = 20;
-    public Color effectColor = Color.black;
+    public Color effectColor;
 }
 
 public class UISprite : UIWidget
@@ -103,13 +89,11 @@ public class UIButton : MonoBehaviour
 public class UIPanel : UIRect
 {
     public Vector2 clipOffset;
-    public int depth;
 }
 
 public class UIScrollView : MonoBehaviour
 {
     public bool RestrictWithinBounds(bool instant) => false;
-    public void ResetPosition() { }
 }
 
 /// <summary>While enabled, moves its panel to the target position (at once: nothing is drawn), then stops.</summary>

@@ -232,15 +232,6 @@ namespace UnityEngine
             foreach (var c in coroutines.Where(c => c.methodName == methodName).ToList()) c.Stop();
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var c in coroutines.ToList()) c.Stop();
-        }
-
-        public void Invoke(string methodName, float time)
-            => StartCoroutine(PlayerLoop.After(time, () => PlayerLoop.Call(this, methodName)));
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -290,7 +281,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 
         public void Rotate(Vector3 euler) => localRotation = localRotation * Quaternion.Euler(euler);
 

@@ -236,12 +236,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-
-        internal static IEnumerator After(float seconds, Action action)
-        {
-            yield return new WaitForSeconds(seconds);
-            action();
-        }
     }
 
     public sealed class Coroutine : YieldInstruction
