@@ -341,8 +341,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get; }
-        public Transform transform => gameObject.transform;
-        public Collider2D collider => gameObject.GetComponent<Collider2D>();
         public ContactPoint2D[] contacts { get; }
     }
 

@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly string url, method;
@@ -42,7 +42,6 @@ namespace UnityEngine.Networking
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -75,13 +74,12 @@ namespace UnityEngine.Networking
                 try
                 {
                     var response = await client.SendAsync(message);
-                    responseCode = (long)response.StatusCode;
                     byte[] body = await response.Content.ReadAsByteArrayAsync();
                     if (downloadHandler != null) downloadHandler.data = body;
                     if (!response.IsSuccessStatusCode)
                     {
                         isHttpError = true;
-                        error = "HTTP/1.1 " + responseCode;
+                        error = "HTTP/1.1 " + (int)response.StatusCode;
                     }
                 }
                 catch (Exception ex)
@@ -93,8 +91,6 @@ namespace UnityEngine.Networking
             });
             return op;
         }
-
-        public void Dispose() => message.Dispose();
     }
 }
 
@@ -110,14 +106,12 @@ namespace UnityEngine
             Task.Run(async () =>
             {
                 try { bytes = await Networking.UnityWebRequest.client.GetByteArrayAsync(url); }
-                catch (Exception ex) { error = ex.Message; bytes = new byte[0]; }
+                catch (Exception) { bytes = new byte[0]; }
                 done = true;
             });
         }
 
         public byte[] bytes { get; private set; }
-        public string error { get; private set; }
-        public bool isDone => done;
         public Texture2D texture => new Texture2D { name = "downloaded" };
         public override bool keepWaiting => !done;
 

@@ -58,15 +58,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Prefab.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Prefab.Clone(original, parent);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-            => Instantiate(original, position, rotation, null);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var copy = (T)Prefab.Clone(original, parent, go => { go.transform.position = position; go.transform.rotation = rotation; });
-            return copy;
-        }
     }
 
     public sealed class GameObject : Object
@@ -79,8 +70,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] types)
         {
@@ -172,8 +161,6 @@ namespace UnityEngine
         public string tag { get => gameObjectRef.tag; set => gameObjectRef.tag = value; }
         public bool CompareTag(string t) => gameObjectRef.tag == t;
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-        public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();

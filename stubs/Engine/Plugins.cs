@@ -55,16 +55,7 @@ namespace GooglePlayGames
 
     public class PlayGamesUserProfile
     {
-        protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl)
-        {
-            userName = displayName;
-            id = playerId;
-            AvatarURL = avatarUrl;
-        }
-
-        public string userName { get; }
-        public string id { get; }
-        public string AvatarURL { get; }
+        protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl) { }
     }
 
     /// <summary>
@@ -213,16 +204,11 @@ namespace UnityEngine.Purchasing
 
 namespace UnityEngine.Purchasing.Security
 {
-    public interface IPurchaseReceipt
-    {
-        string productID { get; }
-        string transactionID { get; }
-    }
+    public interface IPurchaseReceipt { }
 
     public class GooglePlayReceipt : IPurchaseReceipt
     {
         public string productID { get; internal set; }
-        public string transactionID { get; internal set; }
         public string purchaseToken { get; internal set; }
     }
 
@@ -247,7 +233,7 @@ namespace UnityEngine.Purchasing.Security
                 var r = Newtonsoft.Json.Linq.JObject.Parse(unityIAPReceipt ?? "");
                 string token = (string)r["Payload"]["purchaseToken"];
                 if (token != null && UnityPurchasing.issuedTokens.Contains(token))
-                    return new IPurchaseReceipt[] { new GooglePlayReceipt { productID = (string)r["Payload"]["productId"], transactionID = token, purchaseToken = token } };
+                    return new IPurchaseReceipt[] { new GooglePlayReceipt { productID = (string)r["Payload"]["productId"], purchaseToken = token } };
             }
             catch (Newtonsoft.Json.JsonException) { }
             throw new IAPSecurityException("Invalid receipt");

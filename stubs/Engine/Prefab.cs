@@ -49,7 +49,7 @@ namespace UnityEngine
                         var tokens = Tokens(part);
                         if (tokens[0].Contains('=')) { foreach (var t in tokens) SetObjectKey(go, t); continue; }
                         Type type = FindType(tokens[0]);
-                        Component c = go.GetComponent(type) is Transform tr && type == typeof(Transform) ? tr : go.AddComponent(type);
+                        Component c = go.AddComponent(type);
                         foreach (var t in tokens.Skip(1))
                         {
                             int eq = t.IndexOf('=');
@@ -215,7 +215,7 @@ namespace UnityEngine
         }
 
         /// <summary>Copies a hierarchy: serialized fields are copied, references inside it point into the copy.</summary>
-        internal static Object Clone(Object original, Transform parent, Action<GameObject> place = null)
+        internal static Object Clone(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -223,7 +223,6 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             if (parent != null) copy.transform.SetParentSilently(parent);
             else if (!copy.template) PlayerLoop.AddRoot(copy);
-            place?.Invoke(copy);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 foreach (var f in SerializedFields(pair.Key.GetType()))
                     f.SetValue(pair.Value, Map(f.GetValue(pair.Key), map));
