@@ -47,6 +47,7 @@ public class GPGSManager : MonoSingleton<GPGSManager>
 
                     _key = auth;
                    
+                    GlobalManager.UserUrl = PlayGamesPlatform.Instance.GetUserImageUrl();
 
                     Debug.Log("로그인성공");
                     _action(_key);

@@ -45,6 +45,7 @@ public class Game
         PlayerLoop.Reset();
         foreach (var (f, json) in pristine) f.SetValue(null, JsonConvert.DeserializeObject(json, f.FieldType));
         GooglePlayGames.PlayGamesPlatform.SignInFails = false;
+        GooglePlayGames.PlayGamesPlatform.PlayerId = "g" + Guid.NewGuid().ToString("N");
         UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Finished;
     }
 

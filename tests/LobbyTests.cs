@@ -122,10 +122,19 @@ public class LobbyTests
         Assert.Contains("lbDia  \"0\"", game.Screen);
         Assert.DoesNotContain("Your purchase is complete.", game.Screen);
 
-        UnityEngine.Purchasing.UnityPurchasing.Pay("cash1");
+        // A token the store never marked paid buys nothing; a paid one, once, for diamonds alone.
+        UnityEngine.Purchasing.UnityPurchasing.Pay("cash1", NewId());
+        game.Until("Purchase failed.");
+        game.Run("click btnOneYes");
+        string token = NewId();
+        GameServer.MarkPaid(token);
+        UnityEngine.Purchasing.UnityPurchasing.Pay("cash1", token);
         game.Until("Your purchase is complete.");
         Assert.Contains("lbDia  \"10\"", game.Screen);
         game.Run("click btnOneYes");
+        Assert.Equal(0, (int)Game.Api("store/IAP", new { UserId = GlobalManager.UserId, ItemNo = 1, PurchaseToken = token })["Result"]);
+        GameServer.MarkPaid(token);
+        Assert.Equal(0, (int)Game.Api("store/IAP", new { UserId = GlobalManager.UserId, ItemNo = 13, PurchaseToken = token })["Result"]);
 
         game.Run("click objShop/btnBead");
         game.Run("click ShopItem(Clone)/btnItem");
@@ -256,6 +265,7 @@ public class LobbyTests
         game.Run("click Info0");
         Assert.Contains($"objInfo/lbNickname  \"{id}\"", game.Screen);
         Assert.Contains("top1(Clone)  \"stage 1\"", game.Screen);
+        Assert.DoesNotContain("texUserImage  texture", game.Screen);
         game.Run("click objInfo/btnBallChange");
         Assert.Contains("BeadSkin(Clone)#3", "BeadSkin(Clone)#" + Regex.Matches(game.Screen, "BeadSkin\\(Clone\\)/spIcon").Count);
         Assert.Contains("spCurrentBallType  sprite ball\n", game.Screen);
@@ -358,15 +368,21 @@ public class LobbyTests
     {
         string id = NewId();
         int user = Game.Account(id);
-        for (int i = 1; i <= 3; i++)
+        // Beads for nine games, from the welcome mail's diamonds; every third game carries a gifticon, of each type in turn.
+        Game.Api("mail/GetItem", new { UserMailNoList = new[] { (int)Game.Api($"mail/GetList/{user}")["MailList"][0]["MailNo"] } });
+        Game.Api("store/Buy", new { UserId = user, ItemNo = 7 });
+        for (int i = 1; i <= 9; i++)
         {
             var g = Game.Api($"game/{user}/1");
-            if ((int)g["GifticonType"] == 1) Game.Api("gifticon", new { UserId = user, GameNo = (int)g["GameNo"], Type = 1 });
+            int type = (int)g["GifticonType"];
+            if (type != 0) Game.Api("gifticon", new { UserId = user, GameNo = (int)g["GameNo"], Type = type });
         }
         var game = Known(id);
         Assert.DoesNotContain("count1", game.Screen);
         game.Run("click btnGiftCount");
         game.Until("count1  \"x1\"");
+        Assert.Contains("count2  \"x1\"", game.Screen);
+        Assert.Contains("count3  \"x1\"", game.Screen);
         Assert.Contains("icon1  texture gifticon_1", game.Screen);
         Assert.Matches("lbEventTime  \"\\d{4}\\.\\d+\\.\\d+ ~ \\d{4}\\.\\d+\\.\\d+\"", game.Screen);
         game.Run("click gifticon/btnExit");

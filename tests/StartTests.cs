@@ -91,9 +91,23 @@ public class StartTests
         GooglePlayGames.PlayGamesPlatform.SignInFails = false;
         game.Run("click btnGoogleLogin");
         game.Until("inputNickname");
-        game.Run("type inputNickname " + NewId());
+        string nickname = NewId();
+        game.Run("type inputNickname " + nickname);
         game.Run("click btnNicknameCheck");
         game.Until("scene Lobby");
+        int user = GlobalManager.UserId;
+
+        // The same player signs in again: the same account, straight to the Lobby, with the player's picture.
+        string player = GooglePlayGames.PlayGamesPlatform.PlayerId;
+        game = Game.AtLogin(SSGameMode.GameMode.LIVEMODE);
+        GooglePlayGames.PlayGamesPlatform.PlayerId = player;
+        game.Run("click btnGoogleLogin");
+        game.Until(() => game.Screen.StartsWith("scene Lobby") && !game.Screen.Contains("objImageLoading"));
+        Assert.Equal(user, GlobalManager.UserId);
+        Assert.Equal(nickname, GlobalManager.Nickname);
+        game.Run("click turorial/btnClose");
+        game.Run("click Info0");
+        game.Until("texUserImage  texture " + player);
     }
 
     [Fact]

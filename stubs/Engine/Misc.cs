@@ -59,7 +59,11 @@ namespace UnityEngine
     }
 
     public class Texture : Object { }
-    public class Texture2D : Texture { }
+    public class Texture2D : Texture
+    {
+        /// <summary>True for the bytes of a PNG or JPEG picture.</summary>
+        internal static bool IsImage(byte[] b) => b != null && b.Length > 3 && ((b[0] == 0x89 && b[1] == (byte)'P' && b[2] == (byte)'N' && b[3] == (byte)'G') || (b[0] == 0xFF && b[1] == 0xD8));
+    }
 
     /// <summary>Loads what ships in Resources/: .txt as TextAsset, .prefab as a GameObject template, images as Texture.</summary>
     public static class Resources

@@ -96,23 +96,32 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    /// <summary>A GET request that a coroutine waits on; the bytes become a texture on request.</summary>
+    /// <summary>A GET request that a coroutine waits on; an image downloaded becomes its texture, a failure its error.</summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         bool done;
+        readonly string url;
 
         public WWW(string url)
         {
+            this.url = url;
             Task.Run(async () =>
             {
                 try { bytes = await Networking.UnityWebRequest.client.GetByteArrayAsync(url); }
-                catch (Exception) { bytes = new byte[0]; }
+                catch (Exception ex)
+                {
+                    bytes = new byte[0];
+                    error = ex.Message;
+                }
                 done = true;
             });
         }
 
         public byte[] bytes { get; private set; }
-        public Texture2D texture => new Texture2D { name = "downloaded" };
+        public string error { get; private set; }
+
+        /// <summary>The downloaded PNG or JPEG, named after the file; null when nothing of the kind came.</summary>
+        public Texture2D texture => error == null && Texture2D.IsImage(bytes) ? new Texture2D { name = System.IO.Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) } : null;
         public override bool keepWaiting => !done;
 
         public static string EscapeURL(string s) => Uri.EscapeDataString(s).Replace("%20", "+");

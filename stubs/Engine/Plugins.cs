@@ -59,13 +59,15 @@ namespace GooglePlayGames
     }
 
     /// <summary>
-    /// Sign-in stand-in: signing in succeeds and hands a fresh server auth code, unless
-    /// SignInFails is set (the failure path).
+    /// Sign-in stand-in: signing in as PlayerId succeeds and hands a fresh one-time server auth code
+    /// that carries the player ("PlayerId:random"), unless SignInFails is set (the failure path).
+    /// The player's picture is served by the server on this machine (PINBALL_SERVER).
     /// </summary>
     public class PlayGamesPlatform : ISocialPlatform, ILocalUser
     {
         public static bool DebugLogEnabled;
         public static bool SignInFails;
+        public static string PlayerId = "player1";
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
         bool authenticated;
 
@@ -86,7 +88,10 @@ namespace GooglePlayGames
         }
 
         public void GetAnotherServerAuthCode(bool reAuthenticateIfNeeded, Action<string> callback)
-            => callback(authenticated ? Guid.NewGuid().ToString("N") : null);
+            => callback(authenticated ? PlayerId + ":" + Guid.NewGuid().ToString("N") : null);
+
+        public string GetUserImageUrl()
+            => authenticated ? "http://" + (Environment.GetEnvironmentVariable("PINBALL_SERVER") ?? "127.0.0.1:5005") + "/avatar/" + PlayerId + ".png" : null;
 
         public bool IsAuthenticated() => authenticated;
         public void SignOut() => authenticated = false;
@@ -168,7 +173,8 @@ namespace UnityEngine.Purchasing
 
     /// <summary>
     /// The billing stand-in. It answers every purchase unpaid (PaymentDeclined); only Pay, called
-    /// by a test itself, completes one: it issues a receipt and hands it to the game.
+    /// by a test itself, completes one: it issues a receipt with the test's purchase token and hands
+    /// it to the game (the server pays only for a token that the test has marked paid there).
     /// </summary>
     public static class UnityPurchasing
     {
@@ -184,10 +190,9 @@ namespace UnityEngine.Purchasing
         }
 
         /// <summary>Completes a payment for the product: only a test calls this.</summary>
-        public static PurchaseProcessingResult Pay(string productId)
+        public static PurchaseProcessingResult Pay(string productId, string token)
         {
             Product p = store.products.WithID(productId);
-            string token = Guid.NewGuid().ToString("N");
             issuedTokens.Add(token);
             p.receipt = Newtonsoft.Json.JsonConvert.SerializeObject(new { Store = GooglePlay.Name, TransactionID = token, Payload = new { productId, purchaseToken = token } });
             return listener.ProcessPurchase(new PurchaseEventArgs(p));
