@@ -55,10 +55,16 @@ public class Host
                     return "";
                 case "click": Find(path).SendMessage("OnClick"); break;
                 case "type": Find(path).GetComponent<UIInput>().value = rest; break;
-                case "press": Mouse(path, rest, true, "OnMouseDown"); break;
+                case "press":
+                    if (!HasContact(Find(path))) return "no contact: the collider is off";
+                    Mouse(path, rest, true, "OnMouseDown");
+                    break;
                 case "drag": Mouse(path, rest, true, "OnMouseDrag"); break;
                 case "release": Mouse(path, rest, false, "OnMouseUp"); break;
-                case "hit": Hit(Find(path)); break;
+                case "hit":
+                    string hit = Hit(Find(path));
+                    if (hit != null) return hit;
+                    break;
                 case "enter": Trigger(path, rest, "Enter"); break;
                 case "stay": Trigger(path, rest, "Stay"); break;
                 case "exit": Trigger(path, rest, "Exit"); break;
@@ -74,14 +80,20 @@ public class Host
         return "";
     }
 
-    /// <summary>An active object by name, or by the end of its path ("Popup(Clone)/btnYes"); "#2" picks the second.</summary>
-    public static GameObject Find(string path)
+    /// <summary>
+    /// An active object by name, or by the end of its path ("Popup(Clone)/btnYes"); "#2" picks the
+    /// second, and what follows it is looked for under that one ("Row(Clone)#2/btnBuy").
+    /// </summary>
+    public static GameObject Find(string path) => Find(path, Active());
+
+    static GameObject Find(string path, IEnumerable<Transform> among)
     {
-        if (string.IsNullOrEmpty(path)) throw new ArgumentException("a path is needed");
-        string[] parts = path.Split('#');
-        int skip = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
-        foreach (var t in Active())
-            if ((PathOf(t) == parts[0] || PathOf(t).EndsWith("/" + parts[0])) && skip-- == 0) return t.gameObject;
+        var m = System.Text.RegularExpressions.Regex.Match(path ?? "", @"^([^#]+)(?:#(\d+))?(?:/(.+))?$");
+        if (!m.Success) throw new ArgumentException("a path is needed: NAME, A/B or A#2/B");
+        int skip = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) - 1 : 0;
+        foreach (var t in among)
+            if ((PathOf(t) == m.Groups[1].Value || PathOf(t).EndsWith("/" + m.Groups[1].Value)) && skip-- == 0)
+                return m.Groups[3].Success ? Find(m.Groups[3].Value, Walk(t).Skip(1).Where(c => c.gameObject.activeInHierarchy)) : t.gameObject;
         throw new ArgumentException("no active object " + path);
     }
 
@@ -118,13 +130,19 @@ public class Host
     static GameObject Ball() => Active().Select(t => t.gameObject).FirstOrDefault(g => g.CompareTag("BALL"))
                                 ?? throw new ArgumentException("no ball in play");
 
-    /// <summary>The ball strikes the piece: both get OnCollisionEnter2D.</summary>
-    static void Hit(GameObject piece)
+    /// <summary>An enabled collider: without one Unity reports no contact and no mouse press.</summary>
+    static bool HasContact(GameObject g)
+        => g.GetComponents<Collider2D>().Any(c => c.enabled) || g.GetComponents<Collider>().Any(c => c.enabled);
+
+    /// <summary>The ball strikes the piece: both get OnCollisionEnter2D, when both colliders are on.</summary>
+    static string Hit(GameObject piece)
     {
         GameObject ball = Ball();
+        if (!HasContact(piece) || !HasContact(ball)) return "no contact: a collider is off";
         Vector2 contact = (piece.transform.position + ball.transform.position) / 2;
         piece.SendMessage("OnCollisionEnter2D", new Collision2D(ball, contact));
         ball.SendMessage("OnCollisionEnter2D", new Collision2D(piece, contact));
+        return null;
     }
 
     /// <summary>OTHER (the ball when left out) is in PATH's trigger: both hear it, 2D and 3D.</summary>

@@ -80,6 +80,7 @@ public class ButtonCtrl : MonoBehaviour
         {
             // Before the preview starts, non-fixed objects are cleared and the score is reset.
             CustomManager.Instance.NonFixedObjectCleanup();
+            GameManager.Instance.isGameEnd = false;
             GameManager.Instance.ModeChoose(eMod.Play);
             UIManager.Instance.PushBall.SetActive(true);
             ModeButton.normalSprite = "button_custom_pause";

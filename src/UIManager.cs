@@ -112,8 +112,7 @@ public class UIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Time stops on every call, even when no popup or pause panel opens; only the popup's confirm
-    /// shown here resets it to 1.
+    /// Time stops only where the pause panel opens; the pause panel's buttons set it back.
     /// </summary>
     void Click_Escape()
     {
@@ -135,11 +134,13 @@ public class UIManager : MonoBehaviour
         }
         else if (GlobalManager.CustomRoomGameMod == eMod.Play)
         {
-            // The pause panel is not shown over an open save popup, yet time is still stopped.
+            // The pause panel is not shown over an open save popup.
             if (GameObject.Find("UI Root/Camera/CustomMapSavePopupPanel(Clone)") == null)
+            {
                 pausePan.SetActive(true);
+                Time.timeScale = 0;
+            }
         }
-        Time.timeScale = 0;
     }
 
     public void ChangeModUI(eMod mod)

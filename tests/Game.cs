@@ -53,7 +53,7 @@ public class Game
     public string Run(string command)
     {
         string output = host.Execute(command);
-        Assert.False(output.StartsWith("no active object") || output.StartsWith("commands:"), output);
+        Assert.False(output.StartsWith("no active object") || output.StartsWith("no contact") || output.StartsWith("commands:"), output);
         return output;
     }
 

@@ -160,6 +160,7 @@ public class InGameTests
 
         Clear(game, "Object1", 20);
         Assert.Contains("Clear_MYScore  \"30\"", game.Screen);
+        Assert.StartsWith("no contact", game.host.Execute("hit ExitObject(Clone)/playMod"));
         Assert.Contains("spClearStar  sprite star_win", game.Screen);
         Assert.DoesNotContain("ClearRank1  \"-\"", game.Screen);
         game.Run("click Clear_NextButton");
@@ -177,10 +178,28 @@ public class InGameTests
         Clear(game, "Object111", 40);
         Assert.Contains("lbClearBeadCount  \"1\"", game.Screen);
         game.Run("click Clear_NextButton");
+        game.Until("stagelabel  \"4\"");
+        game.Until("BallStart/Ball1(Clone)");
+        Assert.Contains("lbGoalScore  \"20\"", game.Screen);
+        Assert.Contains("ExitObject(Clone)", game.Screen);
+
+        // Stages 1 to 49 played before, with beads to spare: past stage 50 there is no map.
+        string id = "id" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        int user = Game.Account(id);
+        Game.Api("coupon", new { UserId = user, Coupon = "WELCOME" });
+        Game.Api("mail/GetItem", new { UserMailNoList = Game.Api($"mail/GetList/{user}")["MailList"].Select(m => (int)m["MailNo"]) });
+        Game.Api("store/Buy", new { UserId = user, ItemNo = 8 });
+        Game.Api("store/Buy", new { UserId = user, ItemNo = 7 });
+        for (int stage = 1; stage < 50; stage++)
+            Game.Api("score", new { UserId = user, StageNo = (int)Game.Api($"game/{user}/{stage}")["GameNo"], Score = 1000 });
+        game = Game.InLobby(id, known: true);
+        StartStage(game, 50);
+        Clear(game, "Object4", 30);
+        game.Run("click Clear_NextButton");
         game.Until("Coming soon");
         game.Run("click btnOneYes");
         game.Until("scene Lobby");
-        game.Until("stage_3/objClear");
+        game.Until("stage_50/objClear");
     }
 
     [Fact]
@@ -287,12 +306,31 @@ public class InGameTests
         Shoot(game);
         game.Run("hit ExitObject(Clone)/playMod");
         game.Until("CustomMapSavePopupPanel(Clone)/btnSave");
+        game.Run("key Escape");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.DoesNotContain("pausePan", game.Screen);
         game.Run("click CustomMapSavePopupPanel(Clone)/btnSave");
         game.Until("btnSave  \"Save\", sprite button_save, button (disabled)");
         game.Until(() => GlobalManager.UserFieldMap.Count == 2);
         game.Run("click btnRevise");
         Assert.Contains("ModeButton  sprite button_custom_preview", game.Screen);
 
+        // A placed piece moved straight to another cell is placed there; a second preview plays anew.
+        game.Run("drag Object1(Clone)/customMod 3.6 5.2");
+        game.Run("wait 0.1");
+        game.Run("release Object1(Clone)/customMod");
+        Assert.Contains("Object1(Clone)  sprite object1_off at (3.58, 5.30", game.Screen);
+        Assert.DoesNotContain("notPlaced", game.Screen);
+        game.Run("click ModeButton");
+        Shoot(game);
+        var ball = GameObject.Find("BaseGameObject/BallStart/Ball1(Clone)").GetComponent<Rigidbody2D>();
+        ball.velocity = Vector2.zero;
+        game.Run("wait 0.1");
+        Assert.NotEqual(Vector2.zero, ball.velocity);
+        game.Run("click ModeButton");
+
+        game.Run("key Escape");
+        game.Run("click btnNo");
         game.Run("click SaveButton");
         game.Until("SaveOkLabel  \"Saved\"");
         game.Run("wait 1.1");
@@ -302,7 +340,7 @@ public class InGameTests
         Assert.DoesNotContain("Object1(Clone)", game.Screen);
         game.Run("click LoadButton");
         game.Run("wait 0.1");
-        Assert.Contains("Object1(Clone)  sprite object1_off at (2.69, 5.30", game.Screen);
+        Assert.Contains("Object1(Clone)  sprite object1_off at (3.58, 5.30", game.Screen);
         Assert.Contains("ExitObject(Clone)", game.Screen);
         Assert.DoesNotContain("notPlaced", game.Screen);
 
@@ -334,7 +372,7 @@ public class InGameTests
         Assert.DoesNotContain("OverwritePan", game.Screen);
 
         game.Run("click SaveButton");
-        game.Run("type StageSaveInput 7");
+        game.Run("type StageSaveInput 51");
         game.Run("click SaveOkButton");
         Assert.DoesNotContain("OverwritePan", game.Screen);
 
@@ -347,6 +385,6 @@ public class InGameTests
         game.Run("click LoadOkButton");
         Assert.Contains("Object3(Clone)  sprite object3_off at (0.90, 1.06", game.Screen);
         Assert.DoesNotContain("ExitObject(Clone)", game.Screen);
-        Assert.Contains("\"stage\":7", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "mapinfo.txt")));
+        Assert.Contains("\"stage\":51", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "mapinfo.txt")));
     }
 }

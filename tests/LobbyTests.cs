@@ -285,7 +285,7 @@ public class LobbyTests
 
         game.Run("click objInfo/btnBallChange");
         Assert.Single(Regex.Matches(game.Screen, "BeadSkin\\(Clone\\)/btnBuy "));
-        game.Run("click btnSkin#2");
+        game.Run("click BeadSkin(Clone)#2/btnSkin");
         Assert.Contains("objSelect", game.Screen);
         game.Run("click BallChangePopupPanel(Clone)/btnBallChange");
         game.Until("spCurrentBallType  sprite ball_type_2");

@@ -371,8 +371,9 @@ namespace UnityEngine
             foreach (var a in zones)
                 foreach (var b in all.Where(b => b is BoxCollider && b != a))
                     if (Overlap(a, b)) now.Add((a, b));
-            foreach (var p in now.Except(touching).ToList()) Tell(p, "Enter");
+            // Exits before Enters, as Unity reports them: a piece that leaves one cell for another ends on the new one.
             foreach (var p in touching.Except(now).ToList()) Tell(p, "Exit");
+            foreach (var p in now.Except(touching).ToList()) Tell(p, "Enter");
             touching.Clear();
             touching.UnionWith(now);
         }
