@@ -176,6 +176,8 @@ public class Host
             if (tex != null && tex.mainTexture != null) parts.Add("texture " + tex.mainTexture.name);
             var button = t.GetComponent<UIButton>();
             if (button != null) parts.Add(button.enabled ? "button" : "button (disabled)");
+            var reporter = t.GetComponent<Reporter>();
+            if (reporter != null) parts.Add("log: " + reporter.shownText.Split('\n').Last());
             var renderer = t.GetComponent<SpriteRenderer>();
             if (renderer != null && renderer.sprite != null) parts.Add("sprite " + renderer.sprite.name + " at " + t.position);
             if (parts.Count > 0) sb.Append(PathOf(t).Replace("UI Root/Camera/", "")).Append("  ").AppendLine(string.Join(", ", parts));

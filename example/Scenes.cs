@@ -302,6 +302,7 @@ UI Root | layer=5
           Clear_Lobby | UIButton | UILabel text=Lobby
         FailPan | active=false
           lbFail | UILabel text=FAIL
+          spFail | UISprite spriteName=fail | Fail_Led f=""@UI Root/Camera/UIManager/Finish/FailPan/spFail""
           Fail_GoalScore | UILabel
           Fail_MYScore | UILabel
           lbFailBeadCount | UILabel

@@ -42,14 +42,20 @@ public class CommonPanel : MonoSingleton<CommonPanel>
         EventDelegate.Add(tween.onFinished, FinishedTweenScalse);
 
         UIButton btnok = oneButton.GetComponent<UIButton>();
-        // Only the single button is wired here; the two-button confirm and cancel must be hooked
-        // up elsewhere.
         EventDelegate.Add(btnok.onClick, Click_okbutton);
+        EventDelegate.Add(two_Confirm_Button.GetComponent<UIButton>().onClick, Click_confirmbutton);
+        EventDelegate.Add(two_Cancel_Button.GetComponent<UIButton>().onClick, Click_okbutton);
     }
 
 
     private void Click_okbutton()
     {
+        Close_CommonPanel();
+    }
+
+    private void Click_confirmbutton()
+    {
+        IsConfirm = true;
         Close_CommonPanel();
     }
 

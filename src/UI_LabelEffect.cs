@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -24,6 +25,18 @@ public class UI_LabelEffect : MonoBehaviour {
             transform.localPosition = Vector2.zero;
         }
 
+    }
+
+    /// <summary>
+    /// Moves the label up a little every frame until W stops it.
+    /// </summary>
+    IEnumerator zz()
+    {
+        while (true)
+        {
+            transform.localPosition += Vector3.up;
+            yield return null;
+        }
     }
 
 }

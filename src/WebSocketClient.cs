@@ -73,14 +73,14 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
                 {
 
                     case EMessageType.Notice:
-                        PopupCreate.Common(Popup.BtnType.One, resultMsg.Message, "Notice");
+                        PopupCreate.Common(Popup.BtnType.One, "Notice", resultMsg.Message);
                         break;
                     case EMessageType.ServerCheck:
                         // Clearing canReconnect stops ConnectCor, so no reconnect happens while
                         // the quit popup is open.
                         canReconnect = false;
                         isQuit = true;
-                        PopupCreate.Common(Popup.BtnType.One, resultMsg.Message, "Notice",
+                        PopupCreate.Common(Popup.BtnType.One, "Notice", resultMsg.Message,
                             new Popup.VoidDelegate(() =>
                             {
                                 Application.Quit();
@@ -90,7 +90,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
 
                         canReconnect = false;
                         isQuit = true;
-                        PopupCreate.Common(Popup.BtnType.One, resultMsg.Message, "Notice",
+                        PopupCreate.Common(Popup.BtnType.One, "Notice", resultMsg.Message,
                             new Popup.VoidDelegate(() =>
                             {
                                 Application.Quit();

@@ -152,6 +152,7 @@ public class InGameTests
         game.Run("hit Object1(Clone)/playMod");
         game.Run("hit Object17(Clone)/playMod");
         game.Until("FAIL");
+        game.Until("spFail  sprite fail_1", 3);
         Assert.Contains("Fail_GoalScore  \"20\"", game.Screen);
         Assert.Contains("Fail_MYScore  \"10\"", game.Screen);
         Assert.Contains("Fail_NextButton  sprite button_nextstage, button (disabled)", game.Screen);

@@ -51,12 +51,19 @@ Common | CommonPanel tween=@Common/commonPopup
         Assert.True(panel.two_Cancel_Button.activeSelf && !panel.oneButton.activeSelf);
         Assert.Equal(20, panel.contentLabel.fontSize);
         Frames(0.3f);
-        panel.IsConfirm = true;
-        panel.Close_CommonPanel();
+        panel.two_Confirm_Button.SendMessage("OnClick");
         Assert.Equal(0, confirmed);
         Frames(0.3f);
         Assert.Equal((1, 1), (confirmed, cancelled));
         Assert.False(panel.IsConfirm);
+        Assert.False(panel.commonPopup.activeSelf);
+
+        panel.Show_CommonPopup(eButtonType.TWO_BUTTON, "Title", "Text", () => confirmed++);
+        Frames(0.3f);
+        panel.two_Cancel_Button.SendMessage("OnClick");
+        Frames(0.3f);
+        Assert.Equal(1, confirmed);
+        Assert.False(panel.commonPopup.activeSelf);
     }
 
     [Fact]
@@ -101,7 +108,7 @@ Common | CommonPanel tween=@Common/commonPopup
         var game = Game.AtLogin();
         Debug.Log("hello reporter");
         game.host.Frames(1);
-        Assert.Contains("hello reporter", GameObject.Find("Reporter").GetComponent<Reporter>().shownText);
+        Assert.Contains("Reporter  log: hello reporter", game.Screen);
     }
 
     [Fact]
@@ -201,8 +208,12 @@ Ball | Rigidbody2D | BallCtrl | BallCtrl3D ballctrl=@Ball scollider=@Ball | Sphe
         Assert.True(pa.activeSelf);
         Key(KeyCode.Q);
         Assert.False(pa.GetComponent<ParticleSystem>().isPlaying);
-        Assert.Equal(Vector3.zero, GameObject.Find("Label").transform.localPosition);
-        Assert.Contains(Debug.lines, l => l.Contains("Coroutine 'zz' couldn't be started"));
+        var label = GameObject.Find("Label").transform;
+        float y = label.localPosition.y;
+        PlayerLoop.Step();
+        Assert.True(label.localPosition.y > y && y > 0);
+        Key(KeyCode.W);
+        Assert.Equal(Vector3.zero, label.localPosition);
 
         Assert.Same(GameObject.Find("Boxed").GetComponent<BoxCollider>(), GameObject.Find("Boxed").GetComponent<TestScript_____>().col);
 

@@ -25,7 +25,7 @@ public class StartTests
         Assert.False(GlobalManager.isBgm);
         Assert.False(MonoSingleton<SoundManager>.Instance.BGMSource.isPlaying);
         Assert.True(UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo"));
-        Assert.NotNull(GameObject.Find("Reporter"));
+        Assert.Contains("Reporter  log: ", game.Screen);
         Assert.Contains("btnTempLogin", game.Screen);
         Assert.DoesNotContain("btnMapEditerLogin", game.Screen);
     }
@@ -143,12 +143,13 @@ public class StartTests
         var game = Game.InLobby();
         game.host.Seconds(0.5f);
         game.Run("server notice Maintenance at noon");
-        game.Until("Maintenance at noon");
+        game.Until("lbText  \"Maintenance at noon\"");
+        Assert.Contains("lbTitle  \"Notice\"", game.Screen);
         game.Run("click btnOneYes");
         Assert.False(game.host.Quit);
 
         game.Run("server servercheck Server check now");
-        game.Until("Server check now");
+        game.Until("lbText  \"Server check now\"");
         game.host.Seconds(5);
         game.Run("server notice Still there");
         game.host.Seconds(1);

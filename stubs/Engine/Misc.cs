@@ -239,7 +239,6 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         public int sortingLayerID { get => sortingLayerName == "Default" ? 0 : 1; set => sortingLayerName = value == 0 ? "Default" : sortingLayerName; }
     }
 
@@ -287,7 +286,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         float playingUntil = -1;
 
         public bool isPlaying => playingUntil >= 0 && (loop || Time.unscaledTime < playingUntil);

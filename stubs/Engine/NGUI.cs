@@ -77,8 +77,6 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public string normalSprite = "";
 
-    public bool isEnabled { get => enabled; set => enabled = value; }
-
     /// <summary>The click message: runs onClick only while the button is active and enabled.</summary>
     void OnClick()
     {
@@ -105,14 +103,6 @@ public class SpringPanel : MonoBehaviour
     {
         transform.localPosition = target;
         enabled = false;
-    }
-
-    public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
-    {
-        var sp = go.GetComponent<SpringPanel>() ?? go.AddComponent<SpringPanel>();
-        sp.target = pos;
-        go.transform.localPosition = pos;
-        return sp;
     }
 }
 

@@ -26,15 +26,11 @@ namespace UnityEngine.Networking
 
     public class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest
     {
         internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        readonly string url, method;
         readonly HttpRequestMessage message;
 
         public UploadHandler uploadHandler;
@@ -45,8 +41,6 @@ namespace UnityEngine.Networking
 
         public UnityWebRequest(string url, string method)
         {
-            this.url = url;
-            this.method = method;
             message = new HttpRequestMessage(new HttpMethod(method), url);
         }
 
@@ -63,7 +57,7 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             if (uploadHandler != null)
             {
                 message.Content = new ByteArrayContent(uploadHandler.data);
