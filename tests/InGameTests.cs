@@ -20,6 +20,14 @@ public class InGameTests
         game.Run("release Ball1(Clone)");
     }
 
+    /// <summary>Drags the editor's piece to world X Y and lets it go there.</summary>
+    static void Place(Game game, string piece, string xy)
+    {
+        game.Run($"drag {piece}/customMod {xy}");
+        game.Run("wait 0.1");
+        game.Run($"release {piece}/customMod");
+    }
+
     /// <summary>Hits the pieces until the score reaches the goal, then sends the ball out of the exit.</summary>
     static void Clear(Game game, string piece, int goal)
     {
@@ -283,17 +291,11 @@ public class InGameTests
         game.Run("wait 0.1");
         Assert.Contains("Object1(Clone)/customMod/object_2dCrash/notPlaced", game.Screen);
 
-        game.Run("drag Object1(Clone)/customMod 2.7 5.2");
-        game.Run("wait 0.1");
-        game.Run("release Object1(Clone)/customMod");
+        Place(game, "Object1(Clone)", "2.7 5.2");
         Assert.Contains("Object1(Clone)  sprite object1_off at (2.69, 5.30", game.Screen);
         Assert.DoesNotContain("Object1(Clone)/customMod/object_2dCrash/notPlaced", game.Screen);
-        game.Run("drag ExitObject(Clone)/customMod 4.475 14.84");
-        game.Run("wait 0.1");
-        game.Run("release ExitObject(Clone)/customMod");
-        game.Run("drag Object6(Clone)/customMod -1.5 1");
-        game.Run("wait 0.1");
-        game.Run("release Object6(Clone)/customMod");
+        Place(game, "ExitObject(Clone)", "4.475 14.84");
+        Place(game, "Object6(Clone)", "-1.5 1");
         Assert.DoesNotContain("Object6(Clone)", game.Screen);
 
         game.Run("click ModeButton");
@@ -317,9 +319,7 @@ public class InGameTests
         Assert.Contains("ModeButton  sprite button_custom_preview", game.Screen);
 
         // A placed piece moved straight to another cell is placed there; a second preview plays anew.
-        game.Run("drag Object1(Clone)/customMod 3.6 5.2");
-        game.Run("wait 0.1");
-        game.Run("release Object1(Clone)/customMod");
+        Place(game, "Object1(Clone)", "3.6 5.2");
         Assert.Contains("Object1(Clone)  sprite object1_off at (3.58, 5.30", game.Screen);
         Assert.DoesNotContain("notPlaced", game.Screen);
         game.Run("click ModeButton");
@@ -361,9 +361,7 @@ public class InGameTests
         game.Run("click btnCustomMaking");
         game.Until("pal_Object3");
         game.Run("click pal_Object3");
-        game.Run("drag Object3(Clone)/customMod 0.895 1.06");
-        game.Run("wait 0.1");
-        game.Run("release Object3(Clone)/customMod");
+        Place(game, "Object3(Clone)", "0.895 1.06");
 
         game.Run("click SaveButton");
         game.Run("type StageSaveInput 1");
