@@ -318,8 +318,9 @@ public class InGameTests
         game.Run("click btnRevise");
         Assert.Contains("ModeButton  sprite button_custom_preview", game.Screen);
 
-        // A placed piece moved straight to another cell is placed there; a second preview plays anew.
-        Place(game, "Object1(Clone)", "3.6 5.2");
+        // A placed piece dragged over a cell border to the next cell is placed there; a second preview plays anew.
+        game.Run("drag Object1(Clone)/customMod 3.13 5.3");
+        Place(game, "Object1(Clone)", "3.58 5.3");
         Assert.Contains("Object1(Clone)  sprite object1_off at (3.58, 5.30", game.Screen);
         Assert.DoesNotContain("notPlaced", game.Screen);
         game.Run("click ModeButton");
@@ -332,10 +333,12 @@ public class InGameTests
 
         game.Run("key Escape");
         game.Run("click btnNo");
+        var saved = GlobalManager.UserFieldMap;
         game.Run("click SaveButton");
         game.Until("SaveOkLabel  \"Saved\"");
         game.Run("wait 1.1");
         Assert.DoesNotContain("SaveOkLabel", game.Screen);
+        game.Until(() => GlobalManager.UserFieldMap != saved);
 
         game.Run("click ResetButton");
         Assert.DoesNotContain("Object1(Clone)", game.Screen);
