@@ -25,7 +25,6 @@ public class StartTests
         Assert.False(GlobalManager.isBgm);
         Assert.False(MonoSingleton<SoundManager>.Instance.BGMSource.isPlaying);
         Assert.True(UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo"));
-        Assert.Contains("Reporter  log: ", game.Screen);
         Assert.Contains("btnTempLogin", game.Screen);
         Assert.DoesNotContain("btnMapEditerLogin", game.Screen);
     }
@@ -57,6 +56,7 @@ public class StartTests
     {
         string id = NewId();
         var game = Game.InLobby(id);
+        Assert.Contains("Reporter  log: ", game.Screen);
         Assert.Contains("lbDia  \"0\"", game.Screen);
         Assert.Equal(5, GlobalManager.BeadCount);
         game.Run("click Info0");

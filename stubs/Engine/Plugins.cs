@@ -372,10 +372,12 @@ public class WebViewObject : MonoBehaviour
     public void CallFromJS(string message) => onMessage?.Invoke(message);
 }
 
-/// <summary>Log viewer stand-in: OnGUIDraw shows the latest Debug.Log lines.</summary>
+/// <summary>Log viewer stand-in: OnGUIDraw shows the latest Debug.Log lines; it keeps itself for the whole session.</summary>
 public class Reporter : MonoBehaviour
 {
     public string shownText = "";
+
+    void Awake() => DontDestroyOnLoad(gameObject);
 
     public void OnGUIDraw()
     {
