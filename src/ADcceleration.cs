@@ -32,6 +32,6 @@ public class ADcceleration : MonoBehaviour
     {
         spriteon.SetActive(true);
         yield return new WaitForSeconds(1.2f);
-        spriteon.SetActive(true);
+        spriteon.SetActive(false);
     }
 }

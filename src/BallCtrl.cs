@@ -37,7 +37,7 @@ public class BallCtrl : MonoBehaviour
     void Start()
     {
         rb2D = this.GetComponent<Rigidbody2D>();
-        tf = this.GetComponent<PhysicMaterial>();
+        tf = this.GetComponent<Collider>().material;
         
         // 공 튕김 효과
         if (tf == null)
@@ -89,9 +89,9 @@ public class BallCtrl : MonoBehaviour
     {
         if (rb2D.velocity.sqrMagnitude > 2000)
         {
-            // Scales velocity by 2000 divided by the squared speed. For example, a squared speed
-            // of 4000 gives a factor of 0.5, which leaves a squared speed of 1000.
-            rb2D.velocity *= 2000 / rb2D.velocity.sqrMagnitude;
+            // Scales velocity by the root of 2000 over the squared speed. For example, a squared
+            // speed of 4000 gives a factor of about 0.71, which leaves a squared speed of 2000.
+            rb2D.velocity *= Mathf.Sqrt(2000 / rb2D.velocity.sqrMagnitude);
         }
 
         // Applies only after the ball has been released and while the game is running.
@@ -105,9 +105,9 @@ public class BallCtrl : MonoBehaviour
             }
             else if (rb2D.velocity.sqrMagnitude < minspeed)
             {
-                // For example, a squared speed of 50 gives a factor of 2, which leaves a squared
-                // speed of 200.
-                rb2D.velocity *= minspeed / rb2D.velocity.sqrMagnitude;
+                // For example, a squared speed of 25 gives a factor of 2, which leaves a squared
+                // speed of 100.
+                rb2D.velocity *= Mathf.Sqrt(minspeed / rb2D.velocity.sqrMagnitude);
             }
         }
 
@@ -177,7 +177,7 @@ public class BallCtrl : MonoBehaviour
 
         if (rb2D.velocity.sqrMagnitude > 2000)
         {
-            rb2D.velocity *= 2000 / rb2D.velocity.sqrMagnitude;
+            rb2D.velocity *= Mathf.Sqrt(2000 / rb2D.velocity.sqrMagnitude);
         }
 
         if (Selectball == false && testa == false && MonoSingleton<GameManager>.Instance.isGameEnd == false)
@@ -193,7 +193,7 @@ public class BallCtrl : MonoBehaviour
             {
                 if (rb2D.velocity.sqrMagnitude < minspeed)
                 {
-                    rb2D.velocity *= minspeed / rb2D.velocity.sqrMagnitude;
+                    rb2D.velocity *= Mathf.Sqrt(minspeed / rb2D.velocity.sqrMagnitude);
                 }
             }
         }
@@ -289,9 +289,10 @@ public class BallCtrl : MonoBehaviour
 
     public void FeverAc_De(bool isis)
     {
-        if(rb2D != null)
+        // A ball at rest is left at rest, since it has no direction to speed up in.
+        if(rb2D != null && rb2D.velocity != Vector2.zero)
         {
-            rb2D.velocity *= 2000 / rb2D.velocity.sqrMagnitude;
+            rb2D.velocity *= Mathf.Sqrt(2000 / rb2D.velocity.sqrMagnitude);
         }
     }
 }

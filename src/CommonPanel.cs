@@ -174,8 +174,8 @@ public class CommonPanel : MonoSingleton<CommonPanel>
     }
 
     /// <summary>
-    /// Runs confirm only when IsConfirm was set before closing, and clears the flag so it does not
-    /// carry into the next popup.
+    /// Runs confirm only when IsConfirm was set before closing, else cancel, and clears the flag so
+    /// it does not carry into the next popup.
     /// </summary>
     private void FinishedTweenScalse()
     {
@@ -192,8 +192,8 @@ public class CommonPanel : MonoSingleton<CommonPanel>
             }
 
 
-            // The cancel callback runs on every close, even after confirm ran.
-            if (cancelDelegate != null)
+            // The cancel callback runs on every close but a confirmed one.
+            else if (cancelDelegate != null)
             {
                 cancelDelegate();
             }

@@ -34,11 +34,12 @@ public class Fever : MonoBehaviour
         if (num >= FeverSprite.Length)
         {
             FeverTime();
+            BallCtrl feverBall = ball;
             UIManager.Instance.StartFeverTime(new System.Action(() =>
                 {
                     GlobalManager.Fever = false;
-                    // Uses the ball from the hit that started fever, as stored in the field.
-                    ball.FeverAc_De(false);
+                    // Uses the ball from the hit that started fever; later hits replace the field.
+                    feverBall.FeverAc_De(false);
                     for (int i = 0; i < FeverSprite.Length; i++)
                         FeverSprite[i].gameObject.SetActive(false);
                     num = 0;

@@ -151,11 +151,13 @@ public class GameManager : MonoSingleton<GameManager>
         }
 
 
-        // This check must come before the next one, which sets firstclick again on the same click.
+        // A second click inside the window ends it; the next click starts a new one.
         if (Input.GetMouseButtonDown(0) && firstclick)
         {
             firstclick = false;
             Debug.Log("2클리");
+            timecount = 0f;
+            return;
         }
 
         if (Input.GetMouseButtonDown(0))
@@ -206,7 +208,7 @@ public class GameManager : MonoSingleton<GameManager>
             main_camera = mainCamera.GetComponent<Camera>();
         }
        
-        if(ui_Camera != null&&main_camera != null && objPrefabGifticon != null)
+        if(ui_Camera != null&&main_camera != null && objPrefabGifticon != null && GlobalManager.currentGameGifticonType != eGiticon.None)
         {
             var obj = Instantiate(objPrefabGifticon, uiRoot.transform);
             if(obj != null)

@@ -168,8 +168,9 @@ public class ObjectCtrl : MonoBehaviour
 
 	public void Orbit_Rotation()
 	{
-		StopCoroutine(Orbit_Object());
-		StartCoroutine(Orbit_Object());
+		// By name, so the run started by the previous call is the one stopped.
+		StopCoroutine("Orbit_Object");
+		StartCoroutine("Orbit_Object");
 	}
 
 	IEnumerator Orbit_Object()

@@ -55,9 +55,10 @@ public class ObjectCustom2dCrash : MonoBehaviour
 	}
 	void OnTriggerExit2D(Collider2D collision)
 	{
-		// In play mode, leaving a cell keeps the last snap target.
+		// In play mode, leaving a cell keeps the last snap target; so does leaving a cell other
+		// than the target one.
 		if (GlobalManager.CustomRoomGameMod == eMod.Play) return;
-		if (collision.CompareTag("cc"))
+		if (collision.CompareTag("cc") && collision.transform.position == targetpos)
 		{
 			isok.gameObject.SetActive(true);
 			iscrash = false;

@@ -80,7 +80,7 @@ public class ObjectPlayMod : MonoBehaviour
 		int tempcheck = 0;
 		for (int i = 0; i < LabelObj.Length; i++)
 		{
-			if (!LL.transform.parent.gameObject.activeInHierarchy)
+			if (LabelObj[i] != null && !LabelObj[i].transform.parent.gameObject.activeInHierarchy)
 			{
 				tempcheck++;
 				Debug.Log(tempcheck + "!!@!#$@#$@#$@#$");

@@ -113,6 +113,7 @@ public class OrbitExit : MonoBehaviour
 
             MonoSingleton<GameManager>.Instance.isExitBlockSkillOn = false;
             MonoSingleton<GameManager>.Instance.isFailExitBlockSkillOn = false;
+            yield break;
         }
     }
 }

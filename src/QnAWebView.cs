@@ -30,8 +30,9 @@ public class QnAWebView : MonoBehaviour
             {
                 Debug.Log(string.Format("CallOnError[{0}]", msg));
 
-                // A failed load hides the view, but isEnable stays true until Escape is pressed.
+                // A failed load hides the view.
                 webViewObject.SetVisibility(false);
+                isEnable = false;
             },
             (msg) =>
             {
@@ -56,15 +57,14 @@ public class QnAWebView : MonoBehaviour
 
     IEnumerator LoadWebview()
     {
-        var realUrl = string.Format("http://www.gamesite.example/qna/qna.php?id={0}&name={1}", GlobalManager.UserId, GlobalManager.Nickname);
+        var realUrl = string.Format("http://www.gamesite.example/qna/qna.php?id={0}&name={1}", GlobalManager.UserId, Uri.EscapeDataString(GlobalManager.Nickname));
 
        
         // This URL always begins with "http", so the loader below copies nothing from streaming
         // assets for it.
         if (realUrl.StartsWith("http"))
         {            
-            // Spaces in the nickname are encoded by hand; other characters go into the query as
-            // they are.
+            // The nickname is already escaped, spaces included, so this replace finds none.
             string urlTemp = realUrl.Replace(" ", "%20");           
             webViewObject.LoadURL(urlTemp);
         }
@@ -119,6 +119,7 @@ public class QnAWebView : MonoBehaviour
         bool result = Convert.ToInt32(msg) == 0 ? true : false;
 
         // Both outcomes close the view; only the logging differs.
+        isEnable = false;
         if (result == false)
         {
             webViewObject.SetVisibility(false);

@@ -59,7 +59,7 @@ public class ShopItem : MonoBehaviour
         if (shopItemInfo.ItemType == eItemType.Dia)
         {
             spPriceIcon.gameObject.SetActive(false);
-            lbPrice.text = string.Format("\\ {0:#,###}", shopItemInfo.Price.ToString());
+            lbPrice.text = string.Format("\\ {0:#,###}", shopItemInfo.Price);
             Vector3 p = lbPrice.transform.localPosition;
             p.x = -lbPrice.width / 2;
 
@@ -68,7 +68,7 @@ public class ShopItem : MonoBehaviour
         else
         {
             spPriceIcon.gameObject.SetActive(true);
-            lbPrice.text = string.Format("{0:#,###}", shopItemInfo.Price.ToString());
+            lbPrice.text = string.Format("{0:#,###}", shopItemInfo.Price);
 
             // Centres the icon and label as one group around x = 0, using integer division.
             // Example: icon 40 and label 60 give total 100, so the icon sits at 20 - 50 = -30 and

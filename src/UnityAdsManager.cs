@@ -39,6 +39,10 @@ public class UnityAdsManager : MonoSingleton<UnityAdsManager>
             ShowOptions options = new ShowOptions { resultCallback = HandleShowresult };
             Advertisement.Show(rewarded_video_id, options);
         }
+        else
+        {
+            HandleShowresult(ShowResult.Failed);
+        }
     }
 
     void HandleShowresult(ShowResult result)

@@ -63,8 +63,6 @@ public class UnityAdsPopup : MonoBehaviour
 
     void Click_Yes(System.Action action = null)
     {
-        MonoSingleton<UnityAdsManager>.Instance.ShowUnityAds(action);
-
         GameObject manager_ob = GameObject.Find("Manager");
         if (manager_ob != null)
         {
@@ -74,6 +72,9 @@ public class UnityAdsPopup : MonoBehaviour
                 lobby_manager.ImageLoading(true);
             }
         }
+
+        // After the loading image is on, so a result reported at once (no ad ready) turns it off.
+        MonoSingleton<UnityAdsManager>.Instance.ShowUnityAds(action);
 
         // Closing here also stops the cooldown coroutine. The loading image turned on above is
         // turned off by the ad result handler.

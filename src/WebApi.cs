@@ -40,6 +40,10 @@ public class WebApi : MonoSingleton<WebApi>
         if (request.isNetworkError || request.isHttpError) //에러 표시
         {
             Debug.Log(request.error);
+            // No answer to read: the callback is not run and the loading overlay is taken down.
+            request.Dispose();
+            SSLoading.Off();
+            yield break;
         }
         else
         {
@@ -47,6 +51,7 @@ public class WebApi : MonoSingleton<WebApi>
         }
 
         string json = request.downloadHandler.text; //결과 데이터 
+        request.Dispose();
 
         //결과 데이터 해석          
         if (del != null)
@@ -77,6 +82,10 @@ public class WebApi : MonoSingleton<WebApi>
         if (request.isNetworkError || request.isHttpError) //에러 표시
         {
             Debug.Log(request.error);
+            // No answer to read: the callback is not run and the loading overlay is taken down.
+            request.Dispose();
+            SSLoading.Off();
+            yield break;
         }
         else
         {
@@ -84,6 +93,7 @@ public class WebApi : MonoSingleton<WebApi>
         }
 
         string json = request.downloadHandler.text; //결과 데이터 
+        request.Dispose();
 
         //결과 데이터 해석          
         if (del != null)
@@ -200,7 +210,7 @@ public class WebApi : MonoSingleton<WebApi>
         var param = new
         {
             Token = authcode,
-            CV = double.Parse(Application.version)
+            CV = double.Parse(Application.version, System.Globalization.CultureInfo.InvariantCulture)
         };
 
         var bodyJsonString = JsonConvert.SerializeObject(param);

@@ -32,8 +32,8 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
 
 
     /// <summary>
-    /// Checks every 2 seconds and starts a new connect while the socket is down, until a
-    /// ServerCheck or OtherDeviceConnected message clears canReconnect.
+    /// Checks every 2 seconds and connects while the socket is down, waiting for each connection to
+    /// end before the next, until a ServerCheck or OtherDeviceConnected message clears canReconnect.
     /// </summary>
     public IEnumerator ConnectCor()
     {
@@ -42,7 +42,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
         {
             if (!w.IsConnected)
             {
-                StartCoroutine(Connect());
+                yield return StartCoroutine(Connect());
             }
 
             yield return new WaitForSeconds(2f);

@@ -27,15 +27,14 @@ public class testtext : MonoBehaviour
         else if (Application.platform == RuntimePlatform.Android)
         {
             string path = Application.persistentDataPath;
-            // On Android the persistent folder is returned without the file name, unlike the other
-            // branches.
-            return path;
+            // On Android the file sits in the persistent folder.
+            return Path.Combine(path, filename);
         }
         else
         {
             string path = Application.dataPath;
-            // Backslashes make this path valid only on Windows, where the editor would run.
-            path += "\\Resources\\MAPINFO.txt";
+            // Elsewhere (the editor) the file sits in the project's Resources folder.
+            path = Path.Combine(path, "Resources", filename);
             Debug.Log("안드 아이도아님");
             return path;
         }

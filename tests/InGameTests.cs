@@ -68,13 +68,31 @@ public class InGameTests
         game.Run("hit Object1(Clone)/playMod");
         Assert.Contains("SLabel  \"50\"", game.Screen);
 
+        // Fever on a ball at rest leaves it at rest; a piece striking the lamps during fever
+        // changes nothing; the lamps start over after it.
+        var body = GameObject.Find("BaseGameObject/BallStart/Ball1(Clone)").GetComponent<Rigidbody2D>();
         Assert.DoesNotContain("FEVER", game.Screen);
-        for (int i = 0; i < 3; i++) game.Run("hit FeverLamps");
+        for (int i = 0; i < 3; i++)
+        {
+            body.velocity = Vector2.zero;
+            game.Run("hit FeverLamps");
+        }
         Assert.Contains("FEVER", game.Screen);
         Assert.True(GlobalManager.Fever);
+        Assert.False(float.IsNaN(body.velocity.x));
+        Host.Find("FeverLamps").SendMessage("OnCollisionEnter2D", new Collision2D(Host.Find("Object2(Clone)"), Vector2.zero));
         game.Run("wait 5.1");
         Assert.False(GlobalManager.Fever);
         Assert.DoesNotContain("FEVER", game.Screen);
+
+        // Fever brings a slow ball up to the speed cap.
+        for (int i = 0; i < 3; i++)
+        {
+            body.velocity = new Vector2(3, 0);
+            game.Run("hit FeverLamps");
+        }
+        Assert.True(GlobalManager.Fever);
+        Assert.InRange(body.velocity.sqrMagnitude, 1900, 2000.1f);
     }
 
     [Fact]
@@ -102,10 +120,15 @@ public class InGameTests
         Shoot(game);
         body.velocity = new Vector2(100, 0);
         game.host.Frames(1);
-        Assert.InRange(body.velocity.sqrMagnitude, 1, 2000.1f);
+        Assert.InRange(body.velocity.sqrMagnitude, 1999.9f, 2000.1f);
         body.velocity = new Vector2(3, 0);
         game.host.Frames(1);
-        Assert.True(body.velocity.sqrMagnitude >= 99.9f);
+        Assert.InRange(body.velocity.sqrMagnitude, 99.9f, 100.1f);
+
+        // A slow ball after a bounce is brought up to the least speed, not past it.
+        body.velocity = new Vector2(1, 0);
+        game.Run("hit Object3(Clone)/playMod");
+        Assert.InRange(body.velocity.sqrMagnitude, 99.9f, 100.1f);
     }
 
     [Fact]
@@ -115,6 +138,22 @@ public class InGameTests
         foreach (int stage in new[] { 1, 2 })
         {
             StartStage(game, stage);
+            if (stage == 2)
+            {
+                // Two quick hits on a spinning piece spin it 6 degrees a second faster for 5 seconds, once.
+                var piece = GameObject.Find("BaseGameObject/Manager/Object8(Clone)").transform;
+                float Turn()
+                {
+                    float z = piece.eulerAngles.z;
+                    game.Run("wait 1");
+                    return (piece.eulerAngles.z - z + 540) % 360 - 180;
+                }
+                game.Run("hit Object8(Clone)/playMod");
+                game.Run("hit Object8(Clone)/playMod");
+                float spun = Turn();
+                game.Run("wait 4");
+                Assert.InRange(spun - Turn(), 5, 7);
+            }
             Clear(game, stage == 1 ? "Object1" : "Object4", stage == 1 ? 20 : 30);
             game.Run("click Clear_Lobby");
             game.Until("stage_3");
@@ -252,6 +291,14 @@ public class InGameTests
         Assert.DoesNotContain("CLEAR", game.Screen);
         game.Run("click ExitSkillButton(Clone)");
         Assert.Equal(1f, Time.timeScale);
+
+        // 5 s after its animation the exit goes back to its first state, once.
+        var exit = Host.Find("ExitObject(Clone)").GetComponentInChildren<Animator>();
+        game.Run("wait 2.5");
+        Assert.Equal("ExitInit", exit.currentState);
+        exit.currentState = null;
+        game.Run("wait 5");
+        Assert.Null(exit.currentState);
     }
 
     [Fact]

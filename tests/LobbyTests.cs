@@ -343,6 +343,12 @@ public class LobbyTests
         var game = Fresh();
         game.Run("click btnGifticon");
         Assert.Contains("lbAdsCount  \"10 / 10\"", game.Screen);
+        UnityEngine.Advertisements.Advertisement.initialized = false;
+        game.Run("click UnityAdsPopupPanel(Clone)/btnYes");
+        Assert.DoesNotContain("objImageLoading", game.Screen);
+        UnityEngine.Advertisements.Advertisement.initialized = true;
+
+        game.Run("click btnGifticon");
         UnityEngine.Advertisements.Advertisement.nextResult = UnityEngine.Advertisements.ShowResult.Skipped;
         game.Run("click UnityAdsPopupPanel(Clone)/btnYes");
         Assert.DoesNotContain("objImageLoading", game.Screen);

@@ -47,7 +47,7 @@ Common | CommonPanel tween=@Common/commonPopup
         Assert.Equal((0, 1), (confirmed, cancelled));
         Assert.False(panel.commonPopup.activeSelf);
 
-        panel.Show_CommonPopup(eButtonType.TWO_BUTTON, "Title", "Small", 20, () => confirmed++);
+        panel.Show_CommonPopup(eButtonType.TWO_BUTTON, "Title", "Small", 20, () => confirmed++, () => cancelled++);
         Assert.True(panel.two_Cancel_Button.activeSelf && !panel.oneButton.activeSelf);
         Assert.Equal(20, panel.contentLabel.fontSize);
         Frames(0.3f);
@@ -255,8 +255,9 @@ Ball | Rigidbody2D | BallCtrl | BallCtrl3D ballctrl=@Ball scollider=@Ball | Sphe
 
         Directory.CreateDirectory(Application.persistentDataPath);
         File.WriteAllText(Path.Combine(Application.persistentDataPath, "mapinfo.txt"), "[]");
-        new GameObject("Present").AddComponent<testtext>();
+        var present = new GameObject("Present").AddComponent<testtext>();
         PlayerLoop.Step();
         Assert.Contains("검사끝", Debug.lines);
+        Assert.Equal(Path.Combine(Application.persistentDataPath, "mapinfo.txt"), present.pathForDocumentsFile("mapinfo.txt"));
     }
 }

@@ -67,6 +67,14 @@ public class StartTests
         game.Run("click btnTempLogin");
         game.Until("scene Lobby");
 
+        // No answer from the server: the loading overlay goes and the login stays.
+        game = Game.AtLogin();
+        MonoSingleton<WebApi>.Instance.address += "/missing";
+        game.Run("type inputTempLogin " + id);
+        game.Run("click btnTempLogin");
+        game.Until(() => !game.Screen.Contains("LoadingPanel"));
+        Assert.Contains("btnTempLogin", game.Screen);
+
         game = Game.AtLogin();
         game.Run("click btnTempLogin");
         game.Until("Please enter an ID.");
@@ -97,12 +105,19 @@ public class StartTests
         game.Until("scene Lobby");
         int user = GlobalManager.UserId;
 
-        // The same player signs in again: the same account, straight to the Lobby, with the player's picture.
+        // The same player signs in again, on a device that writes decimals with a comma: the same
+        // account, straight to the Lobby, with the player's picture.
         string player = GooglePlayGames.PlayGamesPlatform.PlayerId;
         game = Game.AtLogin(SSGameMode.GameMode.LIVEMODE);
         GooglePlayGames.PlayGamesPlatform.PlayerId = player;
-        game.Run("click btnGoogleLogin");
-        game.Until(() => game.Screen.StartsWith("scene Lobby") && !game.Screen.Contains("objImageLoading"));
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        try
+        {
+            game.Run("click btnGoogleLogin");
+            game.Until(() => game.Screen.StartsWith("scene Lobby") && !game.Screen.Contains("objImageLoading"));
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal(user, GlobalManager.UserId);
         Assert.Equal(nickname, GlobalManager.Nickname);
         game.Run("click turorial/btnClose");
@@ -140,6 +155,17 @@ public class StartTests
     [Fact]
     public void ServerMessagesShowAndServerCheckStopsReconnecting()
     {
+        // A server that takes longer than the 2 s check to answer gets one connect at a time.
+        Game.Fresh();
+        var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        silent.Start();
+        var socket = new GameObject("Socket").AddComponent<WebSocketClient>();
+        socket.Init("127.0.0.1:" + ((System.Net.IPEndPoint)silent.LocalEndpoint).Port);
+        socket.StartCoroutine(socket.ConnectCor());
+        for (int i = 0; i < 5 / Time.step; i++) PlayerLoop.Step();
+        Assert.Single(Debug.lines, l => l == "[WebSocket] Start Connect");
+        silent.Stop();
+
         var game = Game.InLobby();
         game.host.Seconds(0.5f);
         game.Run("server notice Maintenance at noon");

@@ -317,6 +317,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
+        public PhysicMaterial material;
     }
     public class BoxCollider : Collider { public Vector3 size = Vector3.one; }
     public class SphereCollider : Collider { }

@@ -47,6 +47,8 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string url)
             => new UnityWebRequest(url, "GET") { downloadHandler = new DownloadHandlerBuffer() };
 
+        public void Dispose() => message.Dispose();
+
         public void SetRequestHeader(string name, string value)
         {
             if (!name.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) message.Headers.TryAddWithoutValidation(name, value);

@@ -255,10 +255,10 @@ namespace UnityEngine.Advertisements
         public Action<ShowResult> resultCallback;
     }
 
-    /// <summary>Ads stand-in: ready once initialised; Show reports nextResult (Finished unless set) once the ad has played, a frame later.</summary>
+    /// <summary>Ads stand-in: ready once initialised (a test may take that back); Show reports nextResult (Finished unless set) once the ad has played, a frame later.</summary>
     public static class Advertisement
     {
-        static bool initialized;
+        public static bool initialized;
         public static ShowResult nextResult = ShowResult.Finished;
 
         public static void Initialize(string gameId) => initialized = true;

@@ -95,6 +95,7 @@ namespace UnityEngine
     {
         public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 
     public static class Random
