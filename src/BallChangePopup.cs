@@ -61,11 +61,11 @@ public class BallChangePopup : MonoBehaviour
             // Only shop items whose type value is above 11 are listed as ball skins.
             if ((int)info[i].ItemType > 11)
             {
-                GameObject ball1 = Instantiate(prefabBall, grid.transform);
+                GameObject skinBall = Instantiate(prefabBall, grid.transform);
 
-                if (ball1 != null)
+                if (skinBall != null)
                 {
-                    BeadSkin skin = ball1.GetComponent<BeadSkin>();
+                    BeadSkin skin = skinBall.GetComponent<BeadSkin>();
 
                     if (skin != null)
                     {

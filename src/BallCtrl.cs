@@ -29,7 +29,7 @@ public class BallCtrl : MonoBehaviour
     /// Stays true until the first press on the ball. After that it also enables the minimum-speed
     /// logic below.
     /// </summary>
-    bool testa = true;
+    bool isFirstPress = true;
 
     float feverforce;
     float rbforce;
@@ -64,14 +64,14 @@ public class BallCtrl : MonoBehaviour
             if (Input.GetMouseButton(0))
             {
                 // Only the first press plays the shot sound.
-                if (testa)
+                if (isFirstPress)
                 {
                     if (MonoSingleton<SoundManager>.Instance)
                     {
                         MonoSingleton<SoundManager>.Instance.ShotBall();
                     }
                             
-                    testa = false;
+                    isFirstPress = false;
                 }
 
                 Vector2 firstPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -95,7 +95,7 @@ public class BallCtrl : MonoBehaviour
         }
 
         // Applies only after the ball has been released and while the game is running.
-        if(Selectball == false && testa == false && MonoSingleton<GameManager>.Instance.isGameEnd == false)
+        if(Selectball == false && isFirstPress == false && MonoSingleton<GameManager>.Instance.isGameEnd == false)
         {
             if (rb2D.velocity == Vector2.zero)
             {
@@ -180,7 +180,7 @@ public class BallCtrl : MonoBehaviour
             rb2D.velocity *= Mathf.Sqrt(2000 / rb2D.velocity.sqrMagnitude);
         }
 
-        if (Selectball == false && testa == false && MonoSingleton<GameManager>.Instance.isGameEnd == false)
+        if (Selectball == false && isFirstPress == false && MonoSingleton<GameManager>.Instance.isGameEnd == false)
         {
             // The first bounce after release marks the ball as rolling.
             if (MonoSingleton<GameManager>.Instance.isRollTheBall == false)
@@ -217,7 +217,7 @@ public class BallCtrl : MonoBehaviour
     }
 
     // 목표는 만약 공이 3배속이 싹 넘어가면 그때 배속을 조정하는 것
-    void TINS()
+    void LimitSpeed()
     {
         // Fever mode is exempt from this slowdown.
         if(GlobalManager.Fever)
@@ -225,11 +225,11 @@ public class BallCtrl : MonoBehaviour
             return;
         }
 
-        float gogogo = rb2D.velocity.sqrMagnitude;
+        float sqrSpeed = rb2D.velocity.sqrMagnitude;
 
-        if(gogogo > 1000)
+        if(sqrSpeed > 1000)
         {
-            StartCoroutine(CoTINS());
+            StartCoroutine(CoLimitSpeed());
         }
     }
 
@@ -237,7 +237,7 @@ public class BallCtrl : MonoBehaviour
     /// Halves the velocity each frame until the squared speed is at most 1000. Each halving
     /// quarters the squared speed, for example 4000 becomes 1000.
     /// </summary>
-    IEnumerator CoTINS()
+    IEnumerator CoLimitSpeed()
     {
         rb2D.velocity = rb2D.velocity * 0.5f;
 
@@ -254,32 +254,32 @@ public class BallCtrl : MonoBehaviour
     void Swipe()
     {
         Debug.Log("##");
-        Vector2 zero = Vector2.zero;
-        Vector2 nonZero = Vector2.zero;
+        Vector2 startPos = Vector2.zero;
+        Vector2 endPos = Vector2.zero;
 
         // 첫번째 스와이프
         if (Input.GetMouseButtonDown(0) && FirstClick == false && isShot == false)
         {
-            zero = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            startPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             FirstClick = true;
         }
 
         if (Input.GetMouseButtonUp(0) && FirstClick && isShot == false)
         {
-            nonZero = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            endPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // Start minus end, then negated below, so the force follows the drag direction.
-            Vector2 zornon = zero - nonZero;
-            Debug.Log(zornon);
+            Vector2 dragVector = startPos - endPos;
+            Debug.Log(dragVector);
             
-            rb2D.AddForce(zornon * power * -1, fm);
+            rb2D.AddForce(dragVector * power * -1, fm);
             isShot = true;
         }
     }
 
-    public void ForceBall(Vector2 ZXC, float power)
+    public void ForceBall(Vector2 direction, float power)
     {
         // Impulse applies the force all at once, regardless of fm.
-        rb2D.AddForce(ZXC * power,ForceMode2D.Impulse);
+        rb2D.AddForce(direction * power,ForceMode2D.Impulse);
     }
 
     public void Ac_De_celeration(float power)
@@ -287,7 +287,7 @@ public class BallCtrl : MonoBehaviour
         rb2D.velocity = rb2D.velocity * power;
     }
 
-    public void FeverAc_De(bool isis)
+    public void FeverAc_De(bool isFever)
     {
         // A ball at rest is left at rest, since it has no direction to speed up in.
         if(rb2D != null && rb2D.velocity != Vector2.zero)

@@ -37,13 +37,13 @@ public class Cannon : MonoBehaviour
         dealtime = 0;
 
         Quaternion BaseQ = BaseTr.transform.rotation;
-        // Over 1.5 s at 5 × a degrees per second, the base turns about 7.5 to 375 degrees.
-        float a = Random.Range(1f, 50f);
+        // Over 1.5 s at 5 × speed degrees per second, the base turns about 7.5 to 375 degrees.
+        float speed = Random.Range(1f, 50f);
         while (true)
         {
             dealtime += Time.deltaTime;
             if (dealtime > 1.5) { break; }
-            BaseTr.Rotate(new Vector3(0, 0, a) * Time.deltaTime * 5);
+            BaseTr.Rotate(new Vector3(0, 0, speed) * Time.deltaTime * 5);
             yield return null;
         }
         StartCoroutine(RodRountine());

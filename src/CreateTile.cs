@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Builds the map-editor grid: YLineCount horizontal lines, XLineCount vertical lines and one
-/// collider per cell. With 12 by 16 that makes 16 + 12 + 192 = 220 objects, all tracked in testobj
+/// collider per cell. With 12 by 16 that makes 16 + 12 + 192 = 220 objects, all tracked in tileObjects
 /// so they can be destroyed together.
 /// </summary>
 public class CreateTile : MonoBehaviour
@@ -15,7 +15,7 @@ public class CreateTile : MonoBehaviour
     public int XLineCount = 12;
     public int YLineCount = 16;
 
-    private List<GameObject> testobj = new List<GameObject>();
+    private List<GameObject> tileObjects = new List<GameObject>();
 
     void Start()
     {
@@ -38,40 +38,40 @@ public class CreateTile : MonoBehaviour
     {
         for (int i = 0; i < YLineCount; i++)
         {
-            GameObject gg = Instantiate(YLine, transform);
-            gg.transform.position = new Vector2(5.31f, GlobalManager.Yinterval * i);
-            testobj.Add(gg);
+            GameObject obj = Instantiate(YLine, transform);
+            obj.transform.position = new Vector2(5.31f, GlobalManager.Yinterval * i);
+            tileObjects.Add(obj);
         }
 
         for (int i = 0; i < XLineCount; i++)
         {
-            GameObject gg = Instantiate(XLine, transform);
-            gg.transform.position = new Vector2(GlobalManager.Xinterval * i, 8.59f);
-            testobj.Add(gg);
+            GameObject obj = Instantiate(XLine, transform);
+            obj.transform.position = new Vector2(GlobalManager.Xinterval * i, 8.59f);
+            tileObjects.Add(obj);
         }
 
         for (int i = 0; i < XLineCount; i++)
         {
             for (int j = 0; j < YLineCount; j++)
             {
-                GameObject gg = Instantiate(CCollision, transform);
-                testobj.Add(gg);
-                CCpoint ccpoint = gg.GetComponent<CCpoint>();
+                GameObject obj = Instantiate(CCollision, transform);
+                tileObjects.Add(obj);
+                CCpoint ccpoint = obj.GetComponent<CCpoint>();
                 ccpoint.Xpoint = i;
                 ccpoint.Ypoint = j;
                 // Cell (i, j) sits at (0.895 * i, 1.06 * j); with the defaults, cell (11, 15) is
                 // at about (9.85, 15.9).
-                gg.transform.position = new Vector2(GlobalManager.Xinterval * i, GlobalManager.Yinterval * j);
+                obj.transform.position = new Vector2(GlobalManager.Xinterval * i, GlobalManager.Yinterval * j);
             }
         }
     }
 
     private void DeleteLine()
     {
-        for (int i = 0; i < testobj.Count; i++)
+        for (int i = 0; i < tileObjects.Count; i++)
         {
-            Destroy(testobj[i]);
+            Destroy(tileObjects[i]);
         }
-        testobj.Clear();
+        tileObjects.Clear();
     }
 }

@@ -5,7 +5,7 @@ public class Fail_Led : MonoBehaviour
 	public UISprite f;
     private float dealtime = 0f;
     private float randomtime = 0f;
-    private bool isf = false;
+    private bool isLit = false;
 
 	void Start ()
     {
@@ -21,15 +21,15 @@ public class Fail_Led : MonoBehaviour
             dealtime = 0;
             // Integer Range(1, 2) returns 1, so later switches come every second.
             randomtime = Random.Range(1, 2);
-            if(isf == false)
+            if(isLit == false)
             {
                 f.spriteName = "fail_1";
-                isf = true;
+                isLit = true;
             }
-            else if(isf == true)
+            else if(isLit == true)
             {
                 f.spriteName = "fail";
-                isf = false;
+                isLit = false;
             }
         }
 	}

@@ -258,8 +258,8 @@ public static class GlobalManager
     {
         if (StageGoalList != null)
         {
-            var mostStage = StageGoalList.Find(x => x.Stage == StageNum);
-            if (mostStage != null && mostStage.Score <= Score)
+            var goal = StageGoalList.Find(x => x.Stage == StageNum);
+            if (goal != null && goal.Score <= Score)
                 return true;
         }
 

@@ -9,7 +9,7 @@ public class GravityAction : MonoBehaviour
     public GameObject[] CircleLight;
     void Start()
     {
-        StartCoroutine(CircleLightOn2());
+        StartCoroutine(CircleLightOn());
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ public class GravityAction : MonoBehaviour
     /// Lights come on one every 0.15 s; after the last, all go off and the cycle pauses 0.3 s.
     /// CircleLight must not be empty.
     /// </summary>
-    IEnumerator CircleLightOn2()
+    IEnumerator CircleLightOn()
     {
         OffLight();
         int n = 0;

@@ -196,18 +196,18 @@ public class ObjectCtrl : MonoBehaviour
 	public void RandomColor()
 	{
 		// Any index from 0 to Count − 1; ObjectSprite must not be empty.
-		int a = UnityEngine.Random.Range(0, ObjectSprite.Count);
-		Debug.Log("@@" + a);
-		spriteRender.sprite = ObjectSprite[a];
+		int index = UnityEngine.Random.Range(0, ObjectSprite.Count);
+		Debug.Log("@@" + index);
+		spriteRender.sprite = ObjectSprite[index];
 	}
 
 	IEnumerator Stay_Orbit_Object()
 	{
 		// The integer upper bound is exclusive, so the spin is 5 to 11 degrees per second.
-		int a = UnityEngine.Random.Range(5, 12);
+		int speed = UnityEngine.Random.Range(5, 12);
 		while (true)
 		{
-			this.transform.Rotate(new Vector3(0, 0, a) * Time.deltaTime);
+			this.transform.Rotate(new Vector3(0, 0, speed) * Time.deltaTime);
 			yield return null;
 		}
 	}

@@ -13,28 +13,28 @@ public class ObjectCustom2dCrash : MonoBehaviour
 	[HideInInspector]
 	public int ypoint;
 
-	Transform isok;
+	Transform notPlacedMark;
 	
 
 	void Start()
 	{
 		// The first child is the marker shown while the object is not over a grid cell.
-		isok = transform.GetChild(0);
+		notPlacedMark = transform.GetChild(0);
 
 		if (GlobalManager.CustomRoomGameMod == eMod.Custom)
 		{
-			isok.gameObject.SetActive(true);
+			notPlacedMark.gameObject.SetActive(true);
 		}
 
 	}
 
 	public void Init()
 	{
-		isok = transform.GetChild(0);
+		notPlacedMark = transform.GetChild(0);
 
 		if (GlobalManager.CustomRoomGameMod == eMod.Custom)
 		{
-			isok.gameObject.SetActive(true);
+			notPlacedMark.gameObject.SetActive(true);
 		}
 	}
 
@@ -48,7 +48,7 @@ public class ObjectCustom2dCrash : MonoBehaviour
 			xpoint = ccpoint.Xpoint;
 			ypoint = ccpoint.Ypoint;
 			iscrash = true;
-			isok.gameObject.SetActive(false);
+			notPlacedMark.gameObject.SetActive(false);
 			targetpos = collision.gameObject.transform.position;
 		}
 
@@ -60,7 +60,7 @@ public class ObjectCustom2dCrash : MonoBehaviour
 		if (GlobalManager.CustomRoomGameMod == eMod.Play) return;
 		if (collision.CompareTag("cc") && collision.transform.position == targetpos)
 		{
-			isok.gameObject.SetActive(true);
+			notPlacedMark.gameObject.SetActive(true);
 			iscrash = false;
 			targetpos = Vector3.zero;
 		}
@@ -76,7 +76,7 @@ public class ObjectCustom2dCrash : MonoBehaviour
 		{
 			ObjectTr.transform.position = targetpos;
 			is_putline = true;
-			isok.gameObject.SetActive(false);
+			notPlacedMark.gameObject.SetActive(false);
 		}
 	}
 

@@ -19,9 +19,9 @@ public class ObjectPlayMod : MonoBehaviour
 	void Start()
 	{
 		effectctrl = GetComponent<EffectCtrl>();
-		ObjectCtrl o = transform.parent.GetComponent<ObjectCtrl>();
+		ObjectCtrl objCtrl = transform.parent.GetComponent<ObjectCtrl>();
 		// The object type is read from the parent once.
-		ObjectNum = o.ObjectNum;
+		ObjectNum = objCtrl.ObjectNum;
 
 	}
 
@@ -74,40 +74,40 @@ public class ObjectPlayMod : MonoBehaviour
 	}
 
 
-	public void LabelObjectCtrl(GameObject LL)
+	public void LabelObjectCtrl(GameObject label)
 	{
 
-		int tempcheck = 0;
+		int hiddenCount = 0;
 		for (int i = 0; i < LabelObj.Length; i++)
 		{
 			if (LabelObj[i] != null && !LabelObj[i].transform.parent.gameObject.activeInHierarchy)
 			{
-				tempcheck++;
-				Debug.Log(tempcheck + "!!@!#$@#$@#$@#$");
+				hiddenCount++;
+				Debug.Log(hiddenCount + "!!@!#$@#$@#$@#$");
 			}
 		}
-		if (tempcheck == 6)
+		if (hiddenCount == 6)
 		{
 			index = 0;
 		}
 		if (index >= LabelObj.Length)
 		{
 			index = 0;
-			LabelObj[index] = LL;
+			LabelObj[index] = label;
 			LabelObj[index].transform.localPosition = new Vector2(0, 50 * index);
 		}
 		if (LabelObj[index] == null)
 		{
-			LabelObj[index] = LL;
+			LabelObj[index] = label;
 			LabelObj[index].transform.localPosition = new Vector2(0, 50 * index);
 			index++;
 		}
 
 		// Label height cycles through six slots 50 apart: multiplier 1 gives 50, 6 gives 300, and
 		// 7 wraps to 50.
-		int a = multiplynum % 6;
-		if (a == 0) a = 6;
-		LL.transform.localPosition = new Vector2(0, 50 * a);
+		int slot = multiplynum % 6;
+		if (slot == 0) slot = 6;
+		label.transform.localPosition = new Vector2(0, 50 * slot);
 
 	}
 

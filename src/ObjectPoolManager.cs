@@ -90,14 +90,14 @@ public class ObjectPoolManager : MonoSingleton<ObjectPoolManager>
 
     public void BallChange(eItemType balltype)
     {
-        eItemType protype = ballType;
+        eItemType previousType = ballType;
 
             if (eItemType.BeadType_1 <= balltype && balltype < eItemType.BeadType_4)
             ballType = balltype;
         else
             ballType = eItemType.BeadType_1;
 
-        if (protype == ballType)
+        if (previousType == ballType)
             return;
 
         var  group = beadData.GetBeadObjectGroup(ballType);

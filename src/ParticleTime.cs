@@ -7,19 +7,19 @@ public class ParticleTime : MonoBehaviour
     public void Init()
     {
         // The coroutine is started by name so that ImmediatelyOff can stop it by the same name.
-        StartCoroutine("zxc");
+        StartCoroutine("CoHide");
     }
 
     public void ImmediatelyOff()
     {
-        StopCoroutine("zxc");
+        StopCoroutine("CoHide");
         gameObject.SetActive(false);
     }
 
     /// <summary>
     /// Hides the object after 1.9 seconds.
     /// </summary>
-    IEnumerator zxc()
+    IEnumerator CoHide()
     {
         yield return new WaitForSeconds(1.9f);
         gameObject.SetActive(false);

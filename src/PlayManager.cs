@@ -22,10 +22,10 @@ public class PlayManager : MonoSingleton<PlayManager>
         var group = MonoSingleton<ObjectPoolManager>.Instance.beadData.GetBeadObjectGroup(GlobalManager.BeadType);
 
         BallObj = group.prefabBeadObject;
-        GameObject balls = Instantiate(BallObj, BallStartTr);
-        balls.transform.localPosition = Vector3.zero;
+        GameObject ball = Instantiate(BallObj, BallStartTr);
+        ball.transform.localPosition = Vector3.zero;
 
-        return balls;
+        return ball;
     }
     public void ChangeBallPlayMode()
     {

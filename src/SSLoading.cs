@@ -20,10 +20,10 @@ public static class SSLoading
             var pf = Resources.Load("Loading/LoadingPanel") as GameObject;
             if(pf != null)
             {
-                var label = GameObject.Find("UI Root/Camera");
-                if (label != null)
+                var uiCamera = GameObject.Find("UI Root/Camera");
+                if (uiCamera != null)
                 {
-                    objLoading = GameObject.Instantiate(pf, label.transform) as GameObject;
+                    objLoading = GameObject.Instantiate(pf, uiCamera.transform) as GameObject;
                     if(objLoading != null)
                     {
                         objLoading.SetActive(true);

@@ -275,7 +275,7 @@ public class SettingPopup : MonoBehaviour
     /// </summary>
     void Click_ServiceCenter()
     {
-        string subject = "service@support.example";
+        string address = "service@support.example";
         string title = EscapeURL("버그 리포트 / 기타 문의사항");
         string msg = EscapeURL("이 곳에 내용을 작성해주세요." + "\n\n\n\n_______"
             + "\nNickname : " + GlobalManager.Nickname
@@ -283,7 +283,7 @@ public class SettingPopup : MonoBehaviour
             + "\nDevice OS : " + SystemInfo.operatingSystem
             + "\n_______");
 
-        Application.OpenURL("mailto:" + subject + "?subject=" + title + "&body=" + msg);
+        Application.OpenURL("mailto:" + address + "?subject=" + title + "&body=" + msg);
     }
 
     string EscapeURL(string url)

@@ -9,7 +9,7 @@ public class StageGenerateCtrl : MonoBehaviour
 {
     public GameObject StageObj;
 
-    private List<GameObject> stageo = new List<GameObject>();
+    private List<GameObject> stageObjList = new List<GameObject>();
 
     public float tempx = 104.5f;
     public float tempy = 84.9f;
@@ -32,19 +32,19 @@ public class StageGenerateCtrl : MonoBehaviour
 
     public void GenerateStage()
     {
-        GameObject gg = null;
+        GameObject obj = null;
         Stage stageclass = null;
 
         // Stage numbers start at 1, while list index i holds stage i + 1.
         for (int i = 0; i < 50; i++)
         {
-            gg = Instantiate(StageObj, transform);
-            gg.transform.localPosition = Vector2.zero;
+            obj = Instantiate(StageObj, transform);
+            obj.transform.localPosition = Vector2.zero;
 
-            stageclass = gg.GetComponent<Stage>();
+            stageclass = obj.GetComponent<Stage>();
             stageclass.StageNum = i + 1;
 
-            stageo.Add(gg);
+            stageObjList.Add(obj);
         }
     }
 
@@ -76,25 +76,25 @@ public class StageGenerateCtrl : MonoBehaviour
 
         // The start is hard-coded to (-89, -19) rather than xpoint and ypoint, which only the
         // random layout uses.
-        stageo[0].transform.localPosition = new Vector2(-89,-19);
-        for (int i = 1; i < stageo.Count; i++)
+        stageObjList[0].transform.localPosition = new Vector2(-89,-19);
+        for (int i = 1; i < stageObjList.Count; i++)
         {
             switch (cnt)
             {
                 case 1:
-                    stageo[i].transform.localPosition = new Vector2(stageo[i - 1].transform.localPosition.x + tempx, stageo[i - 1].transform.localPosition.y + tempy);
+                    stageObjList[i].transform.localPosition = new Vector2(stageObjList[i - 1].transform.localPosition.x + tempx, stageObjList[i - 1].transform.localPosition.y + tempy);
                     cnt++;
                     break;
                 case 2:
-                    stageo[i].transform.localPosition = new Vector2(stageo[i - 1].transform.localPosition.x + tempx, stageo[i - 1].transform.localPosition.y + tempy);
+                    stageObjList[i].transform.localPosition = new Vector2(stageObjList[i - 1].transform.localPosition.x + tempx, stageObjList[i - 1].transform.localPosition.y + tempy);
                     cnt++;
                     break;
                 case 3:
-                    stageo[i].transform.localPosition = new Vector2(stageo[i - 1].transform.localPosition.x + tempx * -1, stageo[i - 1].transform.localPosition.y + tempy);
+                    stageObjList[i].transform.localPosition = new Vector2(stageObjList[i - 1].transform.localPosition.x + tempx * -1, stageObjList[i - 1].transform.localPosition.y + tempy);
                     cnt++;
                     break;
                 case 4:
-                    stageo[i].transform.localPosition = new Vector2(stageo[i - 1].transform.localPosition.x + tempx * -1, stageo[i - 1].transform.localPosition.y + tempy);
+                    stageObjList[i].transform.localPosition = new Vector2(stageObjList[i - 1].transform.localPosition.x + tempx * -1, stageObjList[i - 1].transform.localPosition.y + tempy);
                     cnt = 1;
                     break;
             }
@@ -103,11 +103,11 @@ public class StageGenerateCtrl : MonoBehaviour
 
     void DeleteStage()
     {
-        for (int i = 0; i < stageo.Count; i++)
+        for (int i = 0; i < stageObjList.Count; i++)
         {
-            Destroy(stageo[i]);
+            Destroy(stageObjList[i]);
         }
-        stageo.Clear();
+        stageObjList.Clear();
     }
 
     /// <summary>
@@ -118,13 +118,13 @@ public class StageGenerateCtrl : MonoBehaviour
     {
         GenerateStage();
 
-        stageo[0].transform.localPosition = new Vector2(xpoint, ypoint);
-        for (int i = 1; i < stageo.Count; i++)
+        stageObjList[0].transform.localPosition = new Vector2(xpoint, ypoint);
+        for (int i = 1; i < stageObjList.Count; i++)
         {
             float xRan = Random.Range(xRanMin, xRanMax);
             float yRan = Random.Range(yRanMin, yRanMax);
 
-            stageo[i].transform.localPosition = new Vector2(xpoint + xRan, stageo[i - 1].transform.localPosition.y + yRan);
+            stageObjList[i].transform.localPosition = new Vector2(xpoint + xRan, stageObjList[i - 1].transform.localPosition.y + yRan);
         }
     }
 }

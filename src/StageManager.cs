@@ -98,18 +98,18 @@ public class StageManager : MonoBehaviour
     {
         float y = panelStages.transform.localPosition.y;
         float clipOffsetY = panelStages.clipOffset.y;
-        int isrs = 0;
-        int score = GlobalManager.UserStageScore.Count;
+        int rowHeight = 0;
+        int clearedCount = GlobalManager.UserStageScore.Count;
 
         UISprite spr = stageFirst.GetComponent<UISprite>();
         if (spr != null)
         {
-            isrs = spr.height;
+            rowHeight = spr.height;
         }
         
 
-        y -= isrs * score;
-        clipOffsetY += isrs * score;
+        y -= rowHeight * clearedCount;
+        clipOffsetY += rowHeight * clearedCount;
 
        
         panelStages.transform.localPosition = new Vector3(panelStages.transform.localPosition.x, y, panelStages.transform.localPosition.z);

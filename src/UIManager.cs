@@ -167,8 +167,8 @@ public class UIManager : MonoBehaviour
             return;
         }
         //배치된것 2d to3d
-        Vector3 v2 = worldCam.WorldToViewportPoint(target.position);
-        Vector3 v3 = uiCam.ViewportToWorldPoint(v2);
+        Vector3 viewportPos = worldCam.WorldToViewportPoint(target.position);
+        Vector3 uiPos = uiCam.ViewportToWorldPoint(viewportPos);
 
         GameObject showObject = GetObjectScoreLabel();
 
@@ -176,7 +176,7 @@ public class UIManager : MonoBehaviour
         if (showObject == null)
             return;
 
-        showObject.transform.position = new Vector3(v3.x, v3.y, 0);
+        showObject.transform.position = new Vector3(uiPos.x, uiPos.y, 0);
 
         showObject.SetActive(true);
 
@@ -215,10 +215,10 @@ public class UIManager : MonoBehaviour
 
     public void StartFeverTime(System.Action action)
     {
-        StartCoroutine(TempFeverTime(action));
+        StartCoroutine(CoFeverTime(action));
     }
 
-    IEnumerator TempFeverTime(System.Action action)
+    IEnumerator CoFeverTime(System.Action action)
     {
         FeverLabel.SetActive(true);
         // WaitForSeconds uses scaled time, so the five-second fever label waits through a pause.
@@ -250,8 +250,8 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void CreateExitSkill(OrbitExit orbitexit)
     {
-        Vector3 v2 = worldCam.WorldToViewportPoint(((MonoBehaviour)orbitexit.objCtrl).transform.position);
-        Vector3 v3 = uiCam.ViewportToWorldPoint(v2);
+        Vector3 viewportPos = worldCam.WorldToViewportPoint(((MonoBehaviour)orbitexit.objCtrl).transform.position);
+        Vector3 uiPos = uiCam.ViewportToWorldPoint(viewportPos);
 
         GameObject obj = Instantiate(orbitexit.prefabExitSkillButton, skillbuttonTrans);
         if (obj != null)
@@ -274,7 +274,7 @@ public class UIManager : MonoBehaviour
                     });
                 }
             }
-            obj.transform.position = v3;
+            obj.transform.position = uiPos;
             obj.transform.rotation = Quaternion.identity;
         }
     }

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Q starts the "zz" coroutine by name and W stops it and resets the local position.
+/// Q starts the "CoMoveUp" coroutine by name and W stops it and resets the local position.
 /// </summary>
 public class UI_LabelEffect : MonoBehaviour {
 
@@ -16,12 +16,12 @@ public class UI_LabelEffect : MonoBehaviour {
 	void Update () {
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            // Starting by string needs a coroutine method named "zz" on this component.
-            StartCoroutine("zz");
+            // Starting by string needs a coroutine method named "CoMoveUp" on this component.
+            StartCoroutine("CoMoveUp");
         }
         if (Input.GetKeyDown(KeyCode.W))
         {
-            StopCoroutine("zz");
+            StopCoroutine("CoMoveUp");
             transform.localPosition = Vector2.zero;
         }
 
@@ -30,7 +30,7 @@ public class UI_LabelEffect : MonoBehaviour {
     /// <summary>
     /// Moves the label up a little every frame until W stops it.
     /// </summary>
-    IEnumerator zz()
+    IEnumerator CoMoveUp()
     {
         while (true)
         {

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class WebSocketClient : MonoSingleton<WebSocketClient>
 {
-    private WebSocket w = null;
+    private WebSocket socket = null;
 
     private bool canReconnect = true;
     public void Init(string url)
@@ -18,16 +18,16 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
         sb.Append("/ws");
 
         // Only the first Init creates the socket; later calls keep the first address.
-        if (null == w)
+        if (null == socket)
         {
-            w = new WebSocket(new System.Uri(sb.ToString()));
+            socket = new WebSocket(new System.Uri(sb.ToString()));
         }
 
     }
 
     private void OnApplicationQuit()
     {
-        w.Close();
+        socket.Close();
     }
 
 
@@ -40,7 +40,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
 
         while (canReconnect)
         {
-            if (!w.IsConnected)
+            if (!socket.IsConnected)
             {
                 yield return StartCoroutine(Connect());
             }
@@ -54,7 +54,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
 
         Debug.Log("[WebSocket] Start Connect");
 
-        yield return StartCoroutine(w.Connect());
+        yield return StartCoroutine(socket.Connect());
 
         // The user id is sent as soon as the connect coroutine returns, before any message is
         // read.
@@ -62,7 +62,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
         while (true)
         {
             // At most one message is handled per frame; null means none is waiting.
-            string reply = w.RecvString();
+            string reply = socket.RecvString();
             if (reply != null)
             {
 
@@ -105,11 +105,11 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
                     break;
                 }
             }
-            if (w.error != null)
+            if (socket.error != null)
             {
                 break;
             }
-            if (!w.IsConnected)
+            if (!socket.IsConnected)
             {
                 Debug.Log("[WebSocket] Disconnected");
                 break;
@@ -120,7 +120,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
 
         // Reached on every loop exit, so quit messages, errors and disconnects all close the
         // socket.
-        w.Close();
+        socket.Close();
     }
 
     private void SendUserId()
@@ -132,7 +132,7 @@ public class WebSocketClient : MonoSingleton<WebSocketClient>
         };
         string jsonData = JsonConvert.SerializeObject(msg);
 
-        w.SendString(jsonData);
+        socket.SendString(jsonData);
     }
 
     /// <summary>

@@ -9,7 +9,7 @@ public class particletest : MonoBehaviour
 
     public GameObject pa;
 
-    private ParticleSystem bb;
+    private ParticleSystem particle;
 
     // Use this for initialization
     void Start ()
@@ -18,7 +18,7 @@ public class particletest : MonoBehaviour
         pa = GameObject.Instantiate(zxc);
         pa.transform.parent = transform;
 
-        bb = pa.GetComponent<ParticleSystem>();
+        particle = pa.GetComponent<ParticleSystem>();
 
         pa.SetActive(false);
     }
@@ -29,12 +29,12 @@ public class particletest : MonoBehaviour
 
         if(Input.GetKeyDown(KeyCode.Q))
         {
-            bb.Stop();
+            particle.Stop();
         }
 
         if (Input.GetKeyDown(KeyCode.W))
         {
-            bb.Play();
+            particle.Play();
         }
 
         if(Input.GetKeyDown(KeyCode.E))

@@ -9,7 +9,7 @@ public class testtext : MonoBehaviour
         string path = Application.persistentDataPath + "/mapinfo.txt";
         // ReadAllText throws if the file is missing, so this runs only where the map info file
         // already exists.
-        string name = File.ReadAllText(path);
+        string mapInfo = File.ReadAllText(path);
         Debug.Log(path);
         Debug.Log("검사끝");
     }
