@@ -58,8 +58,8 @@ public class BallChangePopup : MonoBehaviour
 
         for (int i = 0; i < info.Count; ++i)
         {
-            // Only shop items whose type value is above 11 are listed as ball skins.
-            if ((int)info[i].ItemType > 11)
+            // Only shop items whose type is above BeadType_1 are listed as ball skins.
+            if (info[i].ItemType > eItemType.BeadType_1)
             {
                 GameObject skinBall = Instantiate(prefabBall, grid.transform);
 

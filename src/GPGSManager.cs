@@ -43,14 +43,10 @@ public class GPGSManager : MonoSingleton<GPGSManager>
                 // The true argument asks for a code that can be refreshed.
                 PlayGamesPlatform.Instance.GetAnotherServerAuthCode(true, (auth) =>
                 {
-                    string _key = string.Empty;
-
-                    _key = auth;
-                   
                     GlobalManager.UserUrl = PlayGamesPlatform.Instance.GetUserImageUrl();
 
                     Debug.Log("로그인성공");
-                    _action(_key);
+                    _action(auth);
                 });
             }
             else

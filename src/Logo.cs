@@ -29,7 +29,6 @@ public class Logo : MonoBehaviour
 
 	IEnumerator TimeCount()
 	{
-		float time = 0;
 		while (true)
 		{
 			yield return new WaitForSeconds(2f);

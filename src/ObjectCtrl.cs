@@ -159,8 +159,6 @@ public class ObjectCtrl : MonoBehaviour
 
 	IEnumerator SpriteLedOff()
 	{
-		float dealtime = 2f;
-
 		yield return new WaitForSeconds(2f);
 		spriteRender.sprite = ObjectSprite[1];
 		if (TestObj) TestObj.SetActive(false);

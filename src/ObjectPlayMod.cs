@@ -86,7 +86,7 @@ public class ObjectPlayMod : MonoBehaviour
 				Debug.Log(hiddenCount + "!!@!#$@#$@#$@#$");
 			}
 		}
-		if (hiddenCount == 6)
+		if (hiddenCount == LabelObj.Length)
 		{
 			index = 0;
 		}

@@ -28,11 +28,6 @@ public class ObjectScoreCtrl : MonoBehaviour
 
 	
 
-		public ObjectScoreCtrl ()
-		{
-
-		}
-
 		/// <summary>
 		/// The one-second hide starts before the styling is applied. num only selects the color and
 		/// scale tier.

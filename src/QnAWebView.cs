@@ -65,8 +65,7 @@ public class QnAWebView : MonoBehaviour
         if (realUrl.StartsWith("http"))
         {            
             // The nickname is already escaped, spaces included, so this replace finds none.
-            string urlTemp = realUrl.Replace(" ", "%20");           
-            webViewObject.LoadURL(urlTemp);
+            webViewObject.LoadURL(realUrl.Replace(" ", "%20"));
         }
         else
         {

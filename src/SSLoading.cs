@@ -23,7 +23,7 @@ public static class SSLoading
                 var uiCamera = GameObject.Find("UI Root/Camera");
                 if (uiCamera != null)
                 {
-                    objLoading = GameObject.Instantiate(pf, uiCamera.transform) as GameObject;
+                    objLoading = GameObject.Instantiate(pf, uiCamera.transform);
                     if(objLoading != null)
                     {
                         objLoading.SetActive(true);

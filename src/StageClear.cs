@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public class StageClear : MonoBehaviour
 {
-	public StageClear ()
-	{
-		
-	}
-
 	// Use this for initialization
 	void Start ()
 	{

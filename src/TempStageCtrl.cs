@@ -8,14 +8,6 @@ public class TempStageCtrl : MonoBehaviour
 
 {
 
-	public TempStageCtrl ()
-
-	{
-
-			
-
-	}
-
 	void Start ()
 
 	{

@@ -122,9 +122,8 @@ public class UIManager : MonoBehaviour
             // exists.
             if (objPopup == null)
             {
-                string s_top = "Notice";
-                string s_cnt = "The current job is not saved.\nAre you sure you want to quit ?";
-                objPopup = PopupCreate.Common(Popup.BtnType.Two, s_top, s_cnt, () =>
+                string message = "The current job is not saved.\nAre you sure you want to quit ?";
+                objPopup = PopupCreate.Common(Popup.BtnType.Two, "Notice", message, () =>
                 {
                     Time.timeScale = 1;
                     MonoSingleton<ObjectPoolManager>.Instance.AllOff();
@@ -250,7 +249,7 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public void CreateExitSkill(OrbitExit orbitexit)
     {
-        Vector3 viewportPos = worldCam.WorldToViewportPoint(((MonoBehaviour)orbitexit.objCtrl).transform.position);
+        Vector3 viewportPos = worldCam.WorldToViewportPoint(orbitexit.objCtrl.transform.position);
         Vector3 uiPos = uiCam.ViewportToWorldPoint(viewportPos);
 
         GameObject obj = Instantiate(orbitexit.prefabExitSkillButton, skillbuttonTrans);

@@ -45,8 +45,7 @@ public class UI_Entry : MonoBehaviour {
         }
         else
         {
-            string s_cnt = "There is not enough beads.";
-            PopupCreate.Common(Popup.BtnType.One, "Notice", s_cnt, null);
+            PopupCreate.Common(Popup.BtnType.One, "Notice", "There is not enough beads.", null);
         }
     }
 

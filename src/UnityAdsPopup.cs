@@ -50,8 +50,7 @@ public class UnityAdsPopup : MonoBehaviour
         {
             if (lbTime != null)
             {
-                string txText = string.Format("0:00");
-                lbTime.text = txText;
+                lbTime.text = "0:00";
             }
 
             if (btnYes != null)
@@ -132,8 +131,7 @@ public class UnityAdsPopup : MonoBehaviour
 
                 if (lbTime != null)
                 {
-                    string txText = string.Format("0:00");
-                    lbTime.text = txText;
+                    lbTime.text = "0:00";
                 }
                 
             }

@@ -69,9 +69,9 @@ public class WebApi : MonoSingleton<WebApi>
         //식정된 Url과 메소드의 새로운 UnityWebRequest 개체를 만듭니다. utf-8으로 json 파일을 읽어 byte[]에= 저장하고 UploadHandler를 읽어온다음 붙여서 웹 서버 에 전송합니다 .
         UnityWebRequest request = new UnityWebRequest(url, "POST");
         byte[] bodyRaw = Encoding.UTF8.GetBytes(bodyJsonString);
-        request.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
 
-        request.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        request.downloadHandler = new DownloadHandlerBuffer();
 
         //요청 헤더 설정 
         request.SetRequestHeader("Content-Type", "application/json");
@@ -156,9 +156,7 @@ public class WebApi : MonoSingleton<WebApi>
                 //버전이 낮고, 계정 생성해주지 않는다.
                 if (ret.Message == "ClientVersion")
                 {
-                    string str1 = "버전이 낮습니다.\n업데이트를 받아주세요.";
-
-                    PopupCreate.Common(Popup.BtnType.One, "Notice", str1, () =>
+                    PopupCreate.Common(Popup.BtnType.One, "Notice", "버전이 낮습니다.\n업데이트를 받아주세요.", () =>
                     {
                         Application.OpenURL("https://play.google.com/store/apps/details?id=com.Selvevan.Pinball");
                     });
@@ -260,9 +258,7 @@ public class WebApi : MonoSingleton<WebApi>
                 //버전이 낮고, 계정 생성해주지 않는다.
                 if (ret.Message == "ClientVersion")
                 {
-                    string str1 = "버전이 낮습니다.\n업데이트를 받아주세요.";
-
-                    PopupCreate.Common(Popup.BtnType.One, "Notice", str1, () =>
+                    PopupCreate.Common(Popup.BtnType.One, "Notice", "버전이 낮습니다.\n업데이트를 받아주세요.", () =>
                     {
                         Application.OpenURL("https://play.google.com/store/apps/details?id=com.Selvevan.Pinball");
                     });

@@ -9,10 +9,6 @@ public class testball : MonoBehaviour
 {
 
 		private Rigidbody2D rigi;
-		public testball ()
-		{
-
-		}
 	// Use this for initialization
 	void Start ()
 	{
