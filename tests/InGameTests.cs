@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19 play, J20 stage end, J21 exit-block skill, J22 pause, J23 map editor, and the rules they rest on.</summary>
+/// <summary>Play, the stage end, the exit-block skill, pause, the map editor, and the rules they rest on.</summary>
 public class InGameTests
 {
     /// <summary>From the Lobby, stage N's entry and Start, until the ball is there.</summary>

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J6 to J17: the Lobby's jobs, through the example's Lobby scene against the server stand-in.</summary>
+/// <summary>The Lobby's jobs, through the example's Lobby scene against the server stand-in.</summary>
 public class LobbyTests
 {
     static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J25: parts offered to callers and the debug scripts, each placed as a scene would.</summary>
+/// <summary>Parts offered to callers and the debug scripts, each placed as a scene would.</summary>
 public class PartsTests
 {
     public PartsTests() => Game.Fresh();

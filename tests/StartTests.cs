@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 start-up, J2 terms, J3 test-ID login, J4 Google login, J5 map-editor login, J18 quit, J24 server messages.</summary>
+/// <summary>Start-up, terms, test-ID login, Google login, map-editor login, quit and server messages.</summary>
 public class StartTests
 {
     static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
