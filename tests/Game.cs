@@ -95,6 +95,9 @@ public class Game
         return user;
     }
 
+    /// <summary>A fresh test ID (also used as a nickname or a purchase token).</summary>
+    public static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
     /// <summary>At the Login screen, the terms already agreed.</summary>
     public static Game AtLogin(SSGameMode.GameMode mode = SSGameMode.GameMode.TESTMODE)
     {

@@ -232,7 +232,7 @@ public class InGameTests
         Assert.Contains("ExitObject(Clone)", game.Screen);
 
         // Stages 1 to 49 played before, with beads to spare: past stage 50 there is no map.
-        string id = "id" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        string id = Game.NewId();
         int user = Game.Account(id);
         Game.Api("coupon", new { UserId = user, Coupon = "WELCOME" });
         Game.Api("mail/GetItem", new { UserMailNoList = Game.Api($"mail/GetList/{user}")["MailList"].Select(m => (int)m["MailNo"]) });
@@ -253,7 +253,7 @@ public class InGameTests
     [Fact]
     public void WithoutBeadsTheResultScreenTurnsNextAndRetryOff()
     {
-        string id = "id" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        string id = Game.NewId();
         int user = Game.Account(id);
         for (int i = 0; i < 4; i++) Game.Api($"game/{user}/1");
         var game = Game.InLobby(id, known: true);

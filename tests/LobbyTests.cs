@@ -1,4 +1,3 @@
-using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -6,8 +5,6 @@ using Xunit;
 /// <summary>The Lobby's jobs, through the example's Lobby scene against the server stand-in.</summary>
 public class LobbyTests
 {
-    static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
     /// <summary>Logged in with the ID the server already knows, the tutorial closed.</summary>
     static Game Known(string id)
     {
@@ -38,7 +35,7 @@ public class LobbyTests
     [Fact]
     public void StagesShowClearsRanksAndTheNextStageAndGuardTheStart()
     {
-        string id = NewId();
+        string id = Game.NewId();
         int user = Game.Account(id);
         int gameNo = (int)Game.Api($"game/{user}/1")["GameNo"];
         Game.Api("score", new { UserId = user, StageNo = gameNo, Score = 1000000 });
@@ -99,7 +96,7 @@ public class LobbyTests
         var game = Game.AtLogin(SSGameMode.GameMode.LIVEMODE);
         game.Run("click btnGoogleLogin");
         game.Until("inputNickname");
-        game.Run("type inputNickname " + NewId());
+        game.Run("type inputNickname " + Game.NewId());
         game.Run("click btnNicknameCheck");
         game.Until(() => game.Screen.StartsWith("scene Lobby") && !game.Screen.Contains("objImageLoading"));
         game.Run("click turorial/btnClose");
@@ -123,10 +120,10 @@ public class LobbyTests
         Assert.DoesNotContain("Your purchase is complete.", game.Screen);
 
         // A token the store never marked paid buys nothing; a paid one, once, for diamonds alone.
-        UnityEngine.Purchasing.UnityPurchasing.Pay("cash1", NewId());
+        UnityEngine.Purchasing.UnityPurchasing.Pay("cash1", Game.NewId());
         game.Until("Purchase failed.");
         game.Run("click btnOneYes");
-        string token = NewId();
+        string token = Game.NewId();
         GameServer.MarkPaid(token);
         UnityEngine.Purchasing.UnityPurchasing.Pay("cash1", token);
         game.Until("Your purchase is complete.");
@@ -175,7 +172,7 @@ public class LobbyTests
     [Fact]
     public void AttendanceIsCheckedOnceADayAndItsRewardComesByMail()
     {
-        string id = NewId();
+        string id = Game.NewId();
         var game = Game.InLobby(id);
         game.Run("click turorial/btnClose");
         Assert.Contains("attendance/day1/itemcount  \"x1\"", game.Screen);
@@ -195,7 +192,7 @@ public class LobbyTests
     [Fact]
     public void OthersMapsAreListedPlayedAndLikedOnce()
     {
-        string other = NewId();
+        string other = Game.NewId();
         int otherUser = Game.Account(other);
         Game.Api("stage/Update", new { UserId = otherUser, StageObjList = new[] { new { Num = 0, X = 5, Y = 14 }, new { Num = 1, X = 3, Y = 8 } } });
 
@@ -240,7 +237,7 @@ public class LobbyTests
     [Fact]
     public void MakeMyMapOpensTheEditorWithMyField()
     {
-        string id = NewId();
+        string id = Game.NewId();
         int user = Game.Account(id);
         Game.Api("stage/Update", new { UserId = user, StageObjList = new[] { new { Num = 3, X = 2, Y = 4 } } });
         var game = Known(id);
@@ -256,7 +253,7 @@ public class LobbyTests
     [Fact]
     public void MyInfoShowsTopRanksAndChangesTheBall()
     {
-        string id = NewId();
+        string id = Game.NewId();
         int user = Game.Account(id);
         int gameNo = (int)Game.Api($"game/{user}/1")["GameNo"];
         Game.Api("score", new { UserId = user, StageNo = gameNo, Score = 2000000 });
@@ -372,7 +369,7 @@ public class LobbyTests
     [Fact]
     public void GiftPopupCountsGifticonsAndShowsTheEventDates()
     {
-        string id = NewId();
+        string id = Game.NewId();
         int user = Game.Account(id);
         // Beads for nine games, from the welcome mail's diamonds; every third game carries a gifticon, of each type in turn.
         Game.Api("mail/GetItem", new { UserMailNoList = new[] { (int)Game.Api($"mail/GetList/{user}")["MailList"][0]["MailNo"] } });

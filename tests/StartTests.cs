@@ -5,8 +5,6 @@ using Xunit;
 /// <summary>Start-up, terms, test-ID login, Google login, map-editor login, quit and server messages.</summary>
 public class StartTests
 {
-    static string NewId() => "id" + Guid.NewGuid().ToString("N").Substring(0, 8);
-
     [Fact]
     public void StartUpFadesTheLogoThenLoginPicksTheServerAndTheMode()
     {
@@ -54,7 +52,7 @@ public class StartTests
     [Fact]
     public void TestIdLoginNewKnownAndRefused()
     {
-        string id = NewId();
+        string id = Game.NewId();
         var game = Game.InLobby(id);
         Assert.Contains("Reporter  log: ", game.Screen);
         Assert.Contains("lbDia  \"0\"", game.Screen);
@@ -99,7 +97,7 @@ public class StartTests
         GooglePlayGames.PlayGamesPlatform.SignInFails = false;
         game.Run("click btnGoogleLogin");
         game.Until("inputNickname");
-        string nickname = NewId();
+        string nickname = Game.NewId();
         game.Run("type inputNickname " + nickname);
         game.Run("click btnNicknameCheck");
         game.Until("scene Lobby");
